@@ -1,0 +1,107 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class IxnenoSleep : MonoBehaviour
+{
+    Image thisImg;
+
+    public bool clickAwake = false;
+
+    void Start()
+    {
+        thisImg = GetComponent<Image>();
+        StartCoroutine(RollImage());
+    }
+
+    public void StopNAwake()
+    {
+        StopAllCoroutines();
+        Animator anime = GetComponentInChildren<Animator>();
+        anime.SetBool("wakeup",true);
+        StartCoroutine(RollAwake());
+    }
+
+    IEnumerator RollAwake()
+    {
+        yield return runAnimeGlassNegative("Ixneno Sleeping - _00","Sleeping",0,108);
+        GameObject obj = GameObject.Find("EffectSleep");
+        Destroy(obj);
+        OpenAp ap = GameObject.Find("Controller").GetComponent<OpenAp>();
+        ap.WakeUpIxneno();
+    }
+
+    IEnumerator RollImage()
+    {
+        while (!clickAwake)
+        {
+            yield return runAnimeGlass("Ixneno Sleeping - _00", "Sleeping", 174, 116);
+
+            yield return new WaitForEndOfFrame();
+        }
+    }
+
+    IEnumerator runAnimeGlass(string nameBase, string pasteName, int nbrframes, int startframe)
+    {
+
+        int index = startframe;
+
+        while (index <= nbrframes)
+        {
+
+            string url;
+
+            if (index < 10)
+            {
+                url = nameBase + "00" + index;
+            }
+            else if (index >= 10 && index < 100)
+            {
+                url = nameBase + "0" + index;
+            }
+            else
+            {
+                url = nameBase + index;
+            }
+
+            thisImg.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+
+            index++;
+
+            yield return new WaitForSecondsRealtime(.04f);
+
+        }
+    }
+
+    IEnumerator runAnimeGlassNegative(string nameBase, string pasteName, int nbrframes, int startframe)
+    {
+
+        int index = startframe;
+
+        while (index >= nbrframes)
+        {
+
+            string url;
+
+            if (index < 10)
+            {
+                url = nameBase + "00" + index;
+            }
+            else if (index >= 10 && index < 100)
+            {
+                url = nameBase + "0" + index;
+            }
+            else
+            {
+                url = nameBase + index;
+            }
+
+            thisImg.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+
+            index--;
+
+            yield return new WaitForSecondsRealtime(.04f);
+
+        }
+    }
+}

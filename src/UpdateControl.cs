@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class UpdateControl : MonoBehaviour
+{
+    public void updateApp()
+    {
+        Application.Quit();
+    }
+    public void DontUpdate()
+    {
+        GameObject updateControl = this.gameObject;
+        Destroy(updateControl);
+    }
+}

@@ -1,0 +1,33 @@
+/*
+ * A spawn point that holds at most one virus at a time. The virus calls SpawnDied from Death to
+ * free the slot.
+ */
+using System.Xml.Schema;
+using System.Security.Cryptography;
+using System.Linq.Expressions;
+using Unity.Mathematics;
+using UnityEngine;
+
+public class WhackSpawner : MonoBehaviour
+{
+    public GameObject toSpawn;
+    bool alreadySpawned=false;
+
+    public void SpawnDied()
+    {
+        alreadySpawned=false;
+    }
+    public void SpawnEnemy()
+    {
+        if(!WhackManager.instance.isOver)
+        {
+            if(!alreadySpawned)
+            {
+                // The virus is created as a child, which lets it reach this spawner through its
+                // parent.
+                GameObject obj=Instantiate(toSpawn,this.transform,false);
+                alreadySpawned=true;
+            }
+        }
+    }
+}
