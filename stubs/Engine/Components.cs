@@ -37,7 +37,6 @@ namespace UnityEngine
         public void SetFloat(string n, float v) => parameters[n] = v;
         public float GetFloat(string n) => parameters.TryGetValue(n, out var v) && v is float f ? f : 0;
         public void SetTrigger(string n) => parameters[n] = "trigger";
-        public void ResetTrigger(string n) => parameters.Remove(n);
         public bool IsTriggered(string n) => parameters.TryGetValue(n, out var v) && v is string;
         public void SetLayerWeight(int layer, float w) => layerWeights[layer] = w;
         public void Rebind() { }
@@ -65,7 +64,6 @@ namespace UnityEngine
         public static float batteryLevel => float.TryParse(Env("IXNENO_BATTERY_LEVEL"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : 1;
         /// <summary>IXNENO_CHARGING=1 reads as Charging, else Discharging.</summary>
         public static BatteryStatus batteryStatus => Env("IXNENO_CHARGING") == "1" ? BatteryStatus.Charging : BatteryStatus.Discharging;
-        public static string deviceUniqueIdentifier => Environment.MachineName;
     }
 
     public static class QualitySettings { public static int masterTextureLimit; }
@@ -76,7 +74,6 @@ namespace UnityEngine
         public float gravityScale = 1;
         public RigidbodyConstraints2D constraints;
         public void AddForce(Vector2 f) { if (constraints != RigidbodyConstraints2D.FreezeAll) velocity += f / 50f; }
-        public void MovePosition(Vector2 p) => transform.position = p;
         internal void Step()
         {
             if (constraints == RigidbodyConstraints2D.FreezeAll) { velocity = Vector2.zero; return; }
@@ -176,7 +173,6 @@ namespace UnityEngine.Events
     {
         readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action a) => listeners.Add(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
     }
     public class UnityEvent<T>

@@ -48,8 +48,6 @@ namespace UnityEngine
             if (original is GameObject) return copy as T;
             return copy.GetComponent(original.GetType()) as T;
         }
-        public static T FindObjectOfType<T>() where T : Object =>
-            Host.Objects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
     }
 
     public class GameObject : Object
@@ -75,7 +73,6 @@ namespace UnityEngine
 
         public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene { name = sceneName };
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type t)
@@ -194,7 +191,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
     }
 
     public class Behaviour : Component
@@ -245,7 +241,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; routines.Remove(c); } }
         public void StopCoroutine(IEnumerator e) => StopCoroutine(routines.FirstOrDefault(c => c.Root == e));
         public void StopAllCoroutines() { foreach (var c in routines.ToList()) StopCoroutine(c); }
-        public static void print(object o) => Debug.Log(o);
     }
 
     public class YieldInstruction { }
@@ -320,9 +315,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float fixedDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static int frameCount => Host.frame;
     }
 
     public static class Input
@@ -368,11 +360,8 @@ namespace UnityEngine
         }
         public static void SetInt(string k, int v) => Set(k, v.ToString());
         public static void SetString(string k, string v) => Set(k, v ?? "");
-        public static void SetFloat(string k, float v) => Set(k, v.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public static int GetInt(string k, int d = 0) => Data().TryGetValue(k, out var v) && int.TryParse(v, out var i) ? i : d;
         public static string GetString(string k, string d = "") => Data().TryGetValue(k, out var v) ? v : d;
-        public static bool HasKey(string k) => Data().ContainsKey(k);
-        public static void Save() { }
     }
 
     public enum RuntimePlatform { WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }

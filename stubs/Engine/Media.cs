@@ -66,7 +66,6 @@ namespace UnityEngine
         public static WebCamDevice[] devices => new[] { new WebCamDevice { name = "Camera" } };
         public bool isPlaying { get; private set; }
         public bool videoVerticallyMirrored => false;
-        public int videoRotationAngle => 0;
         public WebCamTexture(string device, int requestedWidth, int requestedHeight)
         {
             var png = Environment.GetEnvironmentVariable("IXNENO_CAMERA_PNG");
@@ -142,7 +141,6 @@ namespace UnityEngine
             return clip;
         }
         public static void End(string device) => recording.Remove(device ?? "");
-        public static bool IsRecording(string device) => recording.ContainsKey(device ?? "");
         public static int GetPosition(string device)
         {
             var r = device == null ? recording.Values.FirstOrDefault() : recording.GetValueOrDefault(device);
