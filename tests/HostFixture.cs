@@ -1,17 +1,23 @@
+using System.Net.Http;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from a fresh engine host and an empty persistent data folder.</summary>
+/// <summary>Each test starts from a fresh engine host, an empty persistent data folder and the
+/// backend stand-in server as the target of every request for another host.</summary>
 public abstract class HostTest : IDisposable
 {
+    protected static readonly Backend.StandInServer Server = Backend.StandInServer.Start();
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "ixneno-tests", Guid.NewGuid().ToString("N"));
 
     protected HostTest()
     {
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("IXNENO_DATA_PATH", DataPath);
+        Environment.SetEnvironmentVariable("IXNENO_BACKEND", Server.Url);
+        Environment.SetEnvironmentVariable("IXNENO_ANDROID_ID", "robot-" + Guid.NewGuid().ToString("N"));
         Host.Reset();
     }
 
@@ -20,4 +26,51 @@ public abstract class HostTest : IDisposable
         Host.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
+
+    /// <summary>Makes a scene object, under a parent when one is given.</summary>
+    protected static GameObject Make(string name, GameObject parent = null, params Type[] types)
+    {
+        var g = new GameObject(name, types.Prepend(typeof(RectTransform)).ToArray());
+        if (parent != null) g.transform.SetParent(parent.transform, false);
+        return g;
+    }
+
+    protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    protected static string Post(string path, params (string, string)[] form)
+    {
+        using var client = new HttpClient();
+        var content = new FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)));
+        return client.PostAsync(Server.Url + path, content).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    protected void WriteLoginFile(string login = "1001", string password = "senha123") =>
+        File.WriteAllText(Path.Combine(DataPath, "login.txt"), $"escola_centro.dbo.;{login};{password};localhost;1;4");
+
+    protected static void SetLoggedIn(int login = 1001, string password = "senha123")
+    {
+        PlayerPrefs.SetInt("Logado", 1);
+        PlayerPrefs.SetInt("IDMat", login);
+        PlayerPrefs.SetString("Pass", password);
+        PlayerPrefs.SetString("DB", "escola_centro");
+        PlayerPrefs.SetInt("IDUnit", 1);
+    }
+
+    /// <summary>The Login scene: the login canvas with its controller, the form and the error text.</summary>
+    protected static void LoginScene()
+    {
+        new GameObject("Main Camera", typeof(Camera));
+        var canvas = Make("Canvas - Login", null, typeof(Animator), typeof(LoginAPI), typeof(LoginController), typeof(WriteFile));
+        var login = Make("Login", canvas);
+        Make("DropUnits", login, typeof(Dropdown));
+        Make("InputUsu", login, typeof(InputField));
+        var password = Make("InputPassword", login, typeof(InputField));
+        Make("ShowPsw", password, typeof(Button), typeof(Animator), typeof(ShowPswBtn));
+        Make("ErrorCase", login, typeof(Text));
+        Make("BtnLogin", login, typeof(Button)).GetComponent<Button>().onClick.AddListener(canvas.GetComponent<LoginController>().MakeLogin);
+    }
+
+    /// <summary>The boot scene (scene 0): one object with the startup router.</summary>
+    protected static void BootScene() =>
+        new GameObject("Boot", typeof(ReadParameters), typeof(LoginAPI), typeof(WriteFile));
 }
