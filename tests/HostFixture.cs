@@ -73,4 +73,36 @@ public abstract class HostTest : IDisposable
     /// <summary>The boot scene (scene 0): one object with the startup router.</summary>
     protected static void BootScene() =>
         new GameObject("Boot", typeof(ReadParameters), typeof(LoginAPI), typeof(WriteFile));
+
+    /// <summary>The main menu (SampleScene): the controller, the canvases and the status bar, and the
+    /// MainMenu Camera prefab that OpenAp makes once.</summary>
+    protected static void MainMenuScene()
+    {
+        if (Resources.Load<GameObject>("MainMenu Camera") == null)
+            Host.RegisterPrefab("MainMenu Camera", g => { g.AddComponent<Camera>(); g.AddComponent<Animator>(); });
+        var canvas = Make("Canvas", null, typeof(Animator), typeof(SupportAnimeCall));
+        Make("Canvas - Background", null, typeof(Canvas), typeof(Animator));
+        var all = Make("All", canvas, typeof(Image), typeof(Mask));
+        canvas.GetComponent<SupportAnimeCall>().trBackground = all.transform;
+        var background = Make("Background", all);
+        foreach (var n in new[] { "Black", "Stars1", "Stars4" }) Make(n, background);
+        foreach (var n in new[] { "LogOutScreen", "TakePic" }) Make(n, canvas);
+        Make("Status", canvas, typeof(Text));
+        Make("Hour", canvas, typeof(Text));
+        Make("WifiLogo", canvas, typeof(Image));
+        Make("Sound", canvas, typeof(Image));
+        Make("ImgFullB", Make("MaskB", canvas));
+        Make("ImgEmptyB", Make("MaskB2", canvas));
+        var ap = Make("Controller", null, typeof(OpenAp), typeof(WriteFile)).GetComponent<OpenAp>();
+        ap.imgBattery = Make("ImgBattery", canvas, typeof(Image)).GetComponent<Image>();
+        ap.imgFullBattery = Make("ImgFullBattery", canvas, typeof(Image)).GetComponent<Image>();
+        ap.imgLowBattery = Make("ImgLowBattery", canvas, typeof(Image)).GetComponent<Image>();
+    }
+
+    /// <summary>The LogOut scene: the log-out script and its loading text.</summary>
+    protected static void LogOutScene()
+    {
+        Make("LogOut", null, typeof(LogOutScript), typeof(WriteFile));
+        Make("Loading", null, typeof(Text));
+    }
 }
