@@ -105,4 +105,7 @@ public abstract class HostTest : IDisposable
         Make("LogOut", null, typeof(LogOutScript), typeof(WriteFile));
         Make("Loading", null, typeof(Text));
     }
+
+    /// <summary>The Transition scene: its canvas with the transition controller.</summary>
+    protected static void TransitionScene() => Make("Canvas - Transition", null, typeof(Transition_Controller), typeof(Animator));
 }
