@@ -40,8 +40,16 @@ public class ReadParameters : MonoBehaviour
  
     string GetScreenFromAndroidIntent()
     {
-        // Returns null, so screen stays empty and LoadScene leaves Cena unchanged.
-        return null;
+        // The launch URL's screen parameter; without one, screen stays empty and LoadScene leaves
+        // Cena unchanged.
+        if (Application.platform != RuntimePlatform.Android) return null;
+        using (AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject intent = ca.Call<AndroidJavaObject>("getIntent"))
+        {
+            string url = intent.Call<string>("getDataString");
+            return string.IsNullOrEmpty(url) ? null : AndroidUriParseQuery(url, "screen");
+        }
     }
  
     /// <summary>

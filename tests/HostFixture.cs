@@ -21,7 +21,7 @@ public abstract class HostTest : IDisposable
         Host.Reset();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Host.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
@@ -108,4 +108,14 @@ public abstract class HostTest : IDisposable
 
     /// <summary>The Transition scene: its canvas with the transition controller.</summary>
     protected static void TransitionScene() => Make("Canvas - Transition", null, typeof(Transition_Controller), typeof(Animator));
+
+    /// <summary>Runs an action and returns what the engine logged meanwhile.</summary>
+    protected static string Log(Action action)
+    {
+        var old = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); } finally { Console.SetOut(old); }
+        return log.ToString();
+    }
 }
