@@ -10,9 +10,9 @@ public class ConversationTests : HostTest
         Host.SetBuildList("Start", "Login", "SampleScene", "FaceConversation", "Transition");
         Host.RegisterScene("FaceConversation", FaceScene);
         Host.RegisterScene("Transition", TransitionScene);
-        PlayerPrefs.SetString("token", System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "1001"),
-            ("password", "senha123"), ("db", "escola_centro.dbo."))).RootElement.GetProperty("token").GetString());
-        WriteLoginFile();
+        PlayerPrefs.SetString("token", System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "1002"),
+            ("password", "abc456"), ("db", "escola_centro.dbo."))).RootElement.GetProperty("token").GetString());
+        WriteLoginFile("1002", "abc456");
     }
 
     /// <summary>The FaceConversation scene: the face parts, the mic button, subtitles, image and exit panel.</summary>
@@ -47,7 +47,7 @@ public class ConversationTests : HostTest
         Assert.Null(GameObject.Find("Load"));
         Assert.NotNull(Find<Image>("Left_Eye").sprite);
         Assert.NotNull(Find<Image>("Bochecha").sprite);
-        Assert.NotNull(Find<Image>("FeatLeft").sprite);
+        Assert.Null(Find<Image>("FeatLeft").sprite);
         Assert.Null(Find<Image>("Eyeglass").sprite);
         Assert.Equal(0, Find<Image>("Eyeglass").color.a);
         var session = (string)typeof(Conversation).GetField("sessionID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Control);
