@@ -86,7 +86,8 @@ public abstract class HostTest : IDisposable
         canvas.GetComponent<SupportAnimeCall>().trBackground = all.transform;
         var background = Make("Background", all);
         foreach (var n in new[] { "Black", "Stars1", "Stars4" }) Make(n, background);
-        foreach (var n in new[] { "LogOutScreen", "TakePic" }) Make(n, canvas);
+        foreach (var n in new[] { "LogOutScreen", "TakePic", "MakeSound", "LogOut", "Wifi (1)", "Button OpenApp", "EffectSleep" }) Make(n, canvas);
+        Make("Face", Make("IxnenoSleep", canvas, typeof(Image), typeof(IxnenoSleep)), typeof(Animator));
         Make("Status", canvas, typeof(Text));
         Make("Hour", canvas, typeof(Text));
         Make("WifiLogo", canvas, typeof(Image));

@@ -38,10 +38,10 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action builder) => scenes[name] = builder;
         public static void SetBuildList(params string[] names) => buildList = names;
 
-        /// <summary>Builds a prefab (kept out of every scene) for Resources.Load and Instantiate.</summary>
+        /// <summary>Builds a prefab (kept out of every scene, with a RectTransform as UI prefabs have) for Resources.Load and Instantiate.</summary>
         public static GameObject RegisterPrefab(string path, Action<GameObject> build)
         {
-            var g = new GameObject(path.Split('/').Last()) { isPrefab = true };
+            var g = new GameObject(path.Split('/').Last(), typeof(RectTransform)) { isPrefab = true };
             all.Remove(g);
             var old = Loading; Loading = "prefab";
             build(g);

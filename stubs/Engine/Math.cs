@@ -52,7 +52,16 @@ namespace UnityEngine
         public float x, y, z, w;
         internal Vector3 euler;
         public static Quaternion identity => new Quaternion();
-        public static Quaternion Euler(Vector3 e) => new Quaternion { euler = e };
+        /// <summary>Keeps the angles and the quaternion's components (Unity's z, x, y order).</summary>
+        public static Quaternion Euler(Vector3 e)
+        {
+            double r = Math.PI / 360, cx = Math.Cos(e.x * r), sx = Math.Sin(e.x * r), cy = Math.Cos(e.y * r), sy = Math.Sin(e.y * r), cz = Math.Cos(e.z * r), sz = Math.Sin(e.z * r);
+            return new Quaternion
+            {
+                euler = e, x = (float)(sx * cy * cz + cx * sy * sz), y = (float)(cx * sy * cz - sx * cy * sz),
+                z = (float)(cx * cy * sz - sx * sy * cz), w = (float)(cx * cy * cz + sx * sy * sz),
+            };
+        }
         public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => euler;
         public void Set(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
