@@ -56,6 +56,8 @@ namespace UnityEngine
         public static void Start(string scene) { var op = new AsyncOperation(); Advance(op, scene, LoadSceneMode.Single); }
 
         public static void SetMouse(Vector2 position, bool pressed) { Input.mousePosition = position; Input.down = pressed; }
+        /// <summary>Presses or releases the mouse on a UI object: its pointer handlers get the down, up and click.</summary>
+        public static void Press(GameObject target, bool pressed) { if (pressed) Pointer.target = target; Input.down = pressed; }
 
         public static void Frames(int n) { for (int i = 0; i < n && !quit; i++) Step(); }
         public static void Seconds(float s) => Frames((int)Math.Ceiling(s / FrameLength - 1e-4));
