@@ -10,10 +10,10 @@ public class FlierTests : HostTest
     {
         Host.SetBuildList("Start", "SampleScene", "Login", "Config", "EditIxneno", "FaceConversation", "Transition", "LogOut", "Flappy", "Gaming", "Virus");
         Host.RegisterScene("Flappy", FlierScene);
-        token = System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "1001"), ("password", "senha123"),
-            ("db", "escola_centro.dbo."))).RootElement.GetProperty("token").GetString();
+        token = System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "2001"), ("password", "norte789"),
+            ("db", "escola_norte.dbo."))).RootElement.GetProperty("token").GetString();
         PlayerPrefs.SetString("token", token);
-        WriteLoginFile();
+        WriteLoginFile("2001", "norte789");
         Flappy_Control.ended = true;
         Flappy_Spawner.speeed = 1;
     }
@@ -62,14 +62,13 @@ public class FlierTests : HostTest
     {
         using var client = new System.Net.Http.HttpClient();
         client.DefaultRequestHeaders.Add("token", token);
-        var profile = client.GetStringAsync(Server.Url + "/api/customize/getInfo/1001/1").Result;
+        var profile = client.GetStringAsync(Server.Url + "/api/customize/getInfo/2001/1").Result;
         return System.Text.Json.JsonDocument.Parse(profile).RootElement.GetProperty("response")[0].GetProperty("coins").GetInt32();
     }
 
     [Fact]
     public void FlierStartsOnATapFliesScoresAnswersAndEndsWithCoins()
     {
-        int coinsBefore = Coins();
         Host.Start("Flappy");
         Host.Seconds(1);
         var flier = GameObject.Find("Flier(Clone)");
@@ -120,7 +119,7 @@ public class FlierTests : HostTest
         Assert.True(Find<Animator>("Canvas - Ending").GetBool("end"));
         Assert.Matches("^You scored [0-9]+ points$", Find<Text>("Score").text);
         Assert.Equal("and received a coin!", Find<Text>("CoinsWon").text);
-        Assert.Equal(coinsBefore + 1, Coins());
+        Assert.Equal(1, Coins());
 
         Find<Flappy_EndControl>("End").RetryScene();
         Host.Frames(2);
