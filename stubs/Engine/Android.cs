@@ -54,7 +54,6 @@ namespace UnityEngine
                 case "show": Debug.Log("Android: " + className + " shown: " + string.Join(" | ", fields.Values)); break;
                 case "setTitle": case "setMessage": case "setPositiveButton": fields[method] = a[0]; r = this; break;
                 case "create": r = this; break;
-                case "runOnUiThread": ((AndroidJavaRunnable)a[0])(); break;
             }
             return r is T t ? t : default;
         }
@@ -100,5 +99,4 @@ namespace UnityEngine
     }
 
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
-    public delegate void AndroidJavaRunnable();
 }

@@ -86,7 +86,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 size = Vector2.one, offset;
-        public bool isTrigger = true;
         internal bool Contains(Vector2 p) { var c = (Vector2)transform.position + offset; return Math.Abs(p.x - c.x) <= size.x / 2 && Math.Abs(p.y - c.y) <= size.y / 2; }
         internal bool Overlaps(Collider2D o)
         {
@@ -188,7 +187,7 @@ namespace UnityEngine.UI
     using UnityEngine.Events;
 
     public class Graphic : Behaviour { public Color color = Color.white; public RectTransform rectTransform => transform as RectTransform; }
-    public class Text : Graphic { public string text = ""; public int fontSize; }
+    public class Text : Graphic { public string text = ""; }
     public class Image : Graphic { public Sprite sprite; public float fillAmount = 1; }
     public class RawImage : Graphic { public Texture texture; }
     public class Mask : Behaviour { }

@@ -72,7 +72,6 @@ namespace UnityEngine
         }
 
         public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Scene scene => new Scene { name = sceneName };
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type t)
@@ -289,8 +288,6 @@ namespace UnityEngine
         void Finish() { done = true; owner.routines.Remove(this); }
     }
 
-    public struct Scene { public string name; public bool IsValid() => name != null; }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
@@ -388,7 +385,6 @@ namespace UnityEngine.SceneManagement
     {
         internal static string active = "";
         internal static List<string> loaded = new List<string>();
-        public static Scene GetActiveScene() => new Scene { name = active };
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(name, mode);
         public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(index, mode);
         public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(Host.buildList[index], mode);

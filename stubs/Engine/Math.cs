@@ -51,7 +51,6 @@ namespace UnityEngine
     {
         public float x, y, z, w;
         internal Vector3 euler;
-        public static Quaternion identity => new Quaternion();
         /// <summary>Keeps the angles and the quaternion's components (Unity's z, x, y order).</summary>
         public static Quaternion Euler(Vector3 e)
         {
@@ -100,7 +99,7 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 
-    public class Transform : Component, IEnumerable<Transform>
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform _parent;
@@ -140,8 +139,6 @@ namespace UnityEngine
         public void Rotate(Vector3 e) => eulerAngles = euler + e;
         public void Translate(Vector3 v) => localPosition = localPosition + v;
         internal virtual void CopyTo(Transform t) { t.localPosition = localPosition; t.localScale = localScale; t.euler = euler; }
-        public IEnumerator<Transform> GetEnumerator() => children.ToList().GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class RectTransform : Transform

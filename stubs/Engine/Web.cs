@@ -99,7 +99,6 @@ namespace UnityEngine
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new Fields(), Error = (s, e) => e.ErrorContext.Handled = true };
         /// <summary>As Unity's: public and [SerializeField] fields by name; a mismatched value is skipped.</summary>
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static string ToJson(object o) => JsonConvert.SerializeObject(o, settings);
     }
 }
 
