@@ -66,11 +66,11 @@ public class MicroPhoneChoose_Contorl : MonoBehaviour
                 }
             }
             // Reached when valueMic is negative, since no row index matches it; the first row is
-            // then chosen.
+            // then chosen and its index saved.
             if (!something)
             {
                 allignParent.GetChild(0).GetComponent<MicroOption>().SetThis(true, true);
-                UpdateFile(microDevices[0]);
+                UpdateFile("0");
             }
         }
         else

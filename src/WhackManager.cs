@@ -120,6 +120,7 @@ public class WhackManager : MonoBehaviour
         // One coin per 1000 points, truncated: 2750 points give 2.
         int coins=points/1000;
         Debug.Log("Total amount of coins given :"+coins);
+        StartCoroutine(APICustomize.instance.GiveCoins(coins));
     }
 
     IEnumerator slowAddPts(int tAdd)

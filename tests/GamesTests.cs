@@ -9,7 +9,13 @@ public class GamesTests : HostTest
         Host.SetBuildList("Start", "SampleScene", "Login", "Config", "EditIxneno", "FaceConversation", "Transition", "LogOut", "Flappy", "Gaming", "Virus");
         Host.RegisterScene("Gaming", MapScene);
         Host.RegisterScene("Virus", VirusScene);
+        token = System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "2001"), ("password", "norte789"),
+            ("db", "escola_norte.dbo."))).RootElement.GetProperty("token").GetString();
+        PlayerPrefs.SetString("token", token);
+        File.WriteAllText(Path.Combine(DataPath, "login.txt"), "escola_norte.dbo.;2001;norte789;localhost;2;3");
     }
+
+    string token;
 
     static Gamefication_GameSign sign;
 
@@ -86,6 +92,8 @@ public class GamesTests : HostTest
     /// <summary>The virus game (build index 10): manager, spawn points, viruses and the start panel.</summary>
     static void VirusScene()
     {
+        new GameObject("ReadingFile", typeof(ReadingFile));
+        new GameObject("API", typeof(APICustomize)).GetComponent<APICustomize>().checkItensOnStart = false;
         var manager = new GameObject("Manager", typeof(Animator), typeof(WhackManager)).GetComponent<WhackManager>();
         manager.canvasAnim = manager.GetComponent<Animator>();
         manager.pointsTxt = new GameObject("Points", typeof(Text)).GetComponent<Text>();
@@ -141,11 +149,17 @@ public class GamesTests : HostTest
         Host.Start("Virus");
         Host.Seconds(1);
         Find<Button>("StartBtn").Click();
+        WhackManager.instance.points = 2750;
         Host.Seconds(5.5f);
         Assert.True(WhackManager.instance.lives < 3);
         for (int i = 0; i < 30 && !WhackManager.instance.isOver; i++) Host.Seconds(1);
         Assert.True(WhackManager.instance.isOver);
-        Assert.Equal("00000", Find<Text>("Final").text);
+        Assert.Equal("02750", Find<Text>("Final").text);
+        using (var client = new System.Net.Http.HttpClient())
+        {
+            client.DefaultRequestHeaders.Add("token", token);
+            Assert.Contains("\"coins\":2,", client.GetStringAsync(Server.Url + "/api/customize/getInfo/2001/2").Result);
+        }
         Assert.True(Find<Animator>("Manager").IsTriggered("GameOver"));
         WhackManager.instance.RestartGame();
         Host.Frames(2);

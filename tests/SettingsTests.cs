@@ -29,7 +29,7 @@ public class SettingsTests : HostTest
         config.allignMicros = Make("AllignMicros", config.gameObject);
         Make("txtError", config.gameObject, typeof(Text));
         Make("BtnBack", config.allignBtns, typeof(Animator), typeof(ConfigButtons));
-        var test = Make("TestMicro", config.allignMicros, typeof(Button));
+        var test = Make("TestMicro", config.gameObject, typeof(Button));
         config.GetComponent<MicroPhoneChoose_Contorl>().objBtnTest = test;
         var panel = Make("PanelTest", config.gameObject, typeof(CanvasGroup), typeof(AudioSource), typeof(TestMicro));
         Make("txtTest", panel, typeof(Text));
@@ -60,6 +60,18 @@ public class SettingsTests : HostTest
         Assert.Contains("\"micro\":0", Robot());
         Find<ConfigController>("Config").GoBack();
         Assert.True(GameObject.Find("AllignBtns"));
+    }
+
+    [Fact]
+    public void NegativeSavedMicrophoneFallsBackToTheFirstAndSavesItsIndex()
+    {
+        File.WriteAllText(Path.Combine(DataPath, "micro.txt"), "-1");
+        Host.Start("Config");
+        Host.Frames(1);
+        Find<ConfigController>("Config").GoToMicros();
+        Assert.Equal("0", File.ReadAllText(Path.Combine(DataPath, "micro.txt")));
+        Assert.NotEqual(Color.white, GameObject.Find("AllignMicros").GetComponentInChildren<MicroOption>().GetComponentInChildren<Text>().color);
+        Assert.Equal(0, new GameObject("Files", typeof(WriteFile)).GetComponent<WriteFile>().CheckMicro());
     }
 
     [Fact]
