@@ -10,8 +10,7 @@ public class ConversationTests : HostTest
         Host.SetBuildList("Start", "Login", "SampleScene", "FaceConversation", "Transition");
         Host.RegisterScene("FaceConversation", FaceScene);
         Host.RegisterScene("Transition", TransitionScene);
-        PlayerPrefs.SetString("token", System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "1002"),
-            ("password", "abc456"), ("db", "escola_centro.dbo."))).RootElement.GetProperty("token").GetString());
+        PlayerPrefs.SetString("token", ServerToken("1002", "abc456"));
         WriteLoginFile("1002", "abc456");
     }
 

@@ -10,8 +10,7 @@ public class FlierTests : HostTest
     {
         Host.SetBuildList("Start", "SampleScene", "Login", "Config", "EditIxneno", "FaceConversation", "Transition", "LogOut", "Flappy", "Gaming", "Virus");
         Host.RegisterScene("Flappy", FlierScene);
-        token = System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "2001"), ("password", "norte789"),
-            ("db", "escola_norte.dbo."))).RootElement.GetProperty("token").GetString();
+        token = ServerToken("2001", "norte789", "escola_norte");
         PlayerPrefs.SetString("token", token);
         WriteLoginFile("2001", "norte789");
         Flappy_Control.ended = true;
@@ -58,13 +57,7 @@ public class FlierTests : HostTest
         new GameObject("End", typeof(Flappy_EndControl));
     }
 
-    int Coins()
-    {
-        using var client = new System.Net.Http.HttpClient();
-        client.DefaultRequestHeaders.Add("token", token);
-        var profile = client.GetStringAsync(Server.Url + "/api/customize/getInfo/2001/1").Result;
-        return System.Text.Json.JsonDocument.Parse(profile).RootElement.GetProperty("response")[0].GetProperty("coins").GetInt32();
-    }
+    int Coins() => System.Text.Json.JsonDocument.Parse(Profile(token, "2001", "1")).RootElement.GetProperty("response")[0].GetProperty("coins").GetInt32();
 
     [Fact]
     public void FlierStartsOnATapFliesScoresAnswersAndEndsWithCoins()

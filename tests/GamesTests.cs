@@ -9,8 +9,7 @@ public class GamesTests : HostTest
         Host.SetBuildList("Start", "SampleScene", "Login", "Config", "EditIxneno", "FaceConversation", "Transition", "LogOut", "Flappy", "Gaming", "Virus");
         Host.RegisterScene("Gaming", MapScene);
         Host.RegisterScene("Virus", VirusScene);
-        token = System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", "2001"), ("password", "norte789"),
-            ("db", "escola_norte.dbo."))).RootElement.GetProperty("token").GetString();
+        token = ServerToken("2001", "norte789", "escola_norte");
         PlayerPrefs.SetString("token", token);
         File.WriteAllText(Path.Combine(DataPath, "login.txt"), "escola_norte.dbo.;2001;norte789;localhost;2;3");
     }
@@ -155,11 +154,7 @@ public class GamesTests : HostTest
         for (int i = 0; i < 30 && !WhackManager.instance.isOver; i++) Host.Seconds(1);
         Assert.True(WhackManager.instance.isOver);
         Assert.Equal("02750", Find<Text>("Final").text);
-        using (var client = new System.Net.Http.HttpClient())
-        {
-            client.DefaultRequestHeaders.Add("token", token);
-            Assert.Contains("\"coins\":2,", client.GetStringAsync(Server.Url + "/api/customize/getInfo/2001/2").Result);
-        }
+        Assert.Contains("\"coins\":2,", Profile(token, "2001", "2"));
         Assert.True(Find<Animator>("Manager").IsTriggered("GameOver"));
         WhackManager.instance.RestartGame();
         Host.Frames(2);

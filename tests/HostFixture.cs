@@ -44,6 +44,19 @@ public abstract class HostTest : IDisposable
         return client.PostAsync(Server.Url + path, content).Result.Content.ReadAsStringAsync().Result;
     }
 
+    /// <summary>Logs in at the server as the app does and returns the token it issued.</summary>
+    protected static string ServerToken(string login, string password, string db = "escola_centro") =>
+        System.Text.Json.JsonDocument.Parse(Post("/api/users/authUser", ("type", "4"), ("login", login), ("password", password), ("db", db + ".dbo.")))
+            .RootElement.GetProperty("token").GetString();
+
+    /// <summary>The shop profile the server keeps for a user of a unit.</summary>
+    protected static string Profile(string token, string user, string unit)
+    {
+        using var client = new HttpClient();
+        client.DefaultRequestHeaders.Add("token", token);
+        return client.GetStringAsync($"{Server.Url}/api/customize/getInfo/{user}/{unit}").Result;
+    }
+
     protected void WriteLoginFile(string login = "1001", string password = "senha123") =>
         File.WriteAllText(Path.Combine(DataPath, "login.txt"), $"escola_centro.dbo.;{login};{password};localhost;1;4");
 

@@ -12,8 +12,7 @@ public class ShopTests : HostTest
 
     void LogIn(string login, string password)
     {
-        var answer = Post("/api/users/authUser", ("type", "4"), ("login", login), ("password", password), ("db", "escola_centro.dbo."));
-        PlayerPrefs.SetString("token", System.Text.Json.JsonDocument.Parse(answer).RootElement.GetProperty("token").GetString());
+        PlayerPrefs.SetString("token", ServerToken(login, password));
         WriteLoginFile(login, password);
     }
 
@@ -83,10 +82,7 @@ public class ShopTests : HostTest
         Find<CustomizeIxneno_Screen>("Screen").EndEditing();
         Host.Frames(2);
         Assert.Equal("SampleScene", Host.ActiveScene);
-        LogIn("1001", "senha123");
-        using var client = new System.Net.Http.HttpClient();
-        client.DefaultRequestHeaders.Add("token", PlayerPrefs.GetString("token"));
-        var profile = client.GetStringAsync(Server.Url + "/api/customize/getInfo/1001/1").Result;
+        var profile = Profile(ServerToken("1001", "senha123"), "1001", "1");
         Assert.Contains("\"coins\":10", profile);
         Assert.Contains("Glasses_Sun;", profile);
         Assert.Contains("\"actualItens\":\"Eyes_Green;Cheek_Basica;Face_Freckles;Glasses_Sun;\"", profile);
