@@ -92,16 +92,12 @@ public class ConversationTests : HostTest
     public void WithoutInternetTheErrorShowsAndLeavingSkipsTheExitPanel()
     {
         Environment.SetEnvironmentVariable("IXNENO_OFFLINE", "1");
-        try
-        {
-            Open();
-            Assert.True(Control.noInternet);
-            Assert.NotNull(GameObject.Find("txtError"));
-            Control.OpenBack();
-            Host.Seconds(2);
-            Assert.Equal(new[] { "SampleScene" }, Host.LoadedScenes.Where(s => s != "Transition"));
-        }
-        finally { Environment.SetEnvironmentVariable("IXNENO_OFFLINE", null); }
+        Open();
+        Assert.True(Control.noInternet);
+        Assert.NotNull(GameObject.Find("txtError"));
+        Control.OpenBack();
+        Host.Seconds(2);
+        Assert.Equal(new[] { "SampleScene" }, Host.LoadedScenes.Where(s => s != "Transition"));
     }
 
     [Fact]

@@ -5,12 +5,6 @@ using Xunit;
 
 public class DeviceTests : HostTest
 {
-    public override void Dispose()
-    {
-        foreach (var k in new[] { "IXNENO_CAMERA_PNG", "IXNENO_APP_DATA", "IXNENO_MICROPHONES" }) Environment.SetEnvironmentVariable(k, null);
-        base.Dispose();
-    }
-
     string Png(int width, int height)
     {
         var t = new Texture2D(width, height);

@@ -21,8 +21,11 @@ public abstract class HostTest : IDisposable
         Host.Reset();
     }
 
-    public virtual void Dispose()
+    /// <summary>Also clears every IXNENO_ setting a test made.</summary>
+    public void Dispose()
     {
+        foreach (var key in Environment.GetEnvironmentVariables().Keys.Cast<string>().Where(k => k.StartsWith("IXNENO_")))
+            Environment.SetEnvironmentVariable(key, null);
         Host.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }

@@ -12,12 +12,6 @@ public class MainMenuTests : HostTest
         WriteLoginFile();
     }
 
-    public override void Dispose()
-    {
-        foreach (var k in new[] { "IXNENO_BATTERY_LEVEL", "IXNENO_CHARGING", "IXNENO_OFFLINE" }) Environment.SetEnvironmentVariable(k, null);
-        base.Dispose();
-    }
-
     static OpenAp Menu => Find<OpenAp>("Controller");
 
     [Fact]

@@ -13,12 +13,6 @@ public class SettingsTests : HostTest
         Host.RegisterScene("SampleScene", MainMenuScene);
     }
 
-    public override void Dispose()
-    {
-        foreach (var k in new[] { "IXNENO_MICROPHONES", "IXNENO_ANDROID_PACKAGES", "IXNENO_LAUNCH_URL", "IXNENO_MIC_WAV" }) Environment.SetEnvironmentVariable(k, null);
-        base.Dispose();
-    }
-
     /// <summary>The Config scene: the button panel, the microphone list and the microphone test panel.</summary>
     static void ConfigScene()
     {
@@ -157,7 +151,6 @@ public class SettingsTests : HostTest
         Assert.False(button.canClick);
         Host.Seconds(0.9f);
         Assert.True(button.canClick);
-        Find<ConfigController>("Config").GoBack();
         Find<ConfigController>("Config").GoBack();
         Host.Seconds(2);
         Assert.DoesNotContain("Config", Host.LoadedScenes);
