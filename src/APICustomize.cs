@@ -49,7 +49,6 @@ public class APICustomize : MonoBehaviour
 
         using (UnityWebRequest www = UnityWebRequest.Get(path))
         {
-            www.certificateHandler = new BypassCertificate();
             www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader("token", Uri.EscapeUriString(token));
 
@@ -117,7 +116,6 @@ public class APICustomize : MonoBehaviour
 
         using (UnityWebRequest www = UnityWebRequest.Get(path))
         {
-            www.certificateHandler = new BypassCertificate();
             www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader("token", Uri.EscapeUriString(token));
 
@@ -173,7 +171,6 @@ public class APICustomize : MonoBehaviour
 
         using (UnityWebRequest www = UnityWebRequest.Post(path, form))
         {
-            www.certificateHandler = new BypassCertificate();
             www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader("token", Uri.EscapeUriString(token));
 
@@ -217,7 +214,6 @@ public class APICustomize : MonoBehaviour
 
         using (UnityWebRequest www = UnityWebRequest.Post(path, form))
         {
-            www.certificateHandler = new BypassCertificate();
             www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader("token", Uri.EscapeUriString(token));
 
@@ -306,7 +302,6 @@ public class APICustomize : MonoBehaviour
 
         using (UnityWebRequest www = UnityWebRequest.Post(path, form))
         {
-            www.certificateHandler = new BypassCertificate();
             www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader("token", Uri.EscapeUriString(token));
 
@@ -351,7 +346,6 @@ public class APICustomize : MonoBehaviour
 
         using (UnityWebRequest www = UnityWebRequest.Post(path, form))
         {
-            www.certificateHandler = new BypassCertificate();
             www.downloadHandler = new DownloadHandlerBuffer();
             www.SetRequestHeader("token", Uri.EscapeUriString(token));
 

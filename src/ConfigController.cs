@@ -24,6 +24,10 @@ public class ConfigController : MonoBehaviour
     /// starts no new transition while it is set.
     /// </summary>
     Coroutine running = null;
+    /// <summary>
+    /// True from GoBack until the transition scene has loaded, so a second press loads it only once.
+    /// </summary>
+    bool loadingTransition = false;
     void Start()
     {
         allignMicros.SetActive(false);
@@ -46,14 +50,16 @@ public class ConfigController : MonoBehaviour
         }
         else
         {
-            if (running == null)
+            if (running == null && !loadingTransition)
             {
+                loadingTransition = true;
                 var a = SceneManager.LoadSceneAsync("Transition", LoadSceneMode.Additive);
                 a.completed += delegate (AsyncOperation asyncOperation)
                 {
                     // Runs only after the transition scene has loaded, so its canvas can be found
                     // by name.
                     GameObject.Find("Canvas - Transition").GetComponent<Transition_Controller>().StartLoadingScene("SampleScene");
+                    loadingTransition = false;
                     running = StartCoroutine(WaitToDeactivateScene());
                 };
             }

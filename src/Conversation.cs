@@ -353,7 +353,7 @@ public class Conversation : MonoBehaviour
         yield return new WaitForSecondsRealtime(.3f);
         BotaoMicrofone.SetActive(false);
         faceAnime.SetBool("Talking", true);
-        yield return new WaitForSecondsRealtime(clip.length - .5f);  //Espera que o audio termine de tocar
+        yield return new WaitForSecondsRealtime(clip == null ? 0f : clip.length - .5f);  //Espera que o audio termine de tocar
         faceAnime.SetBool("Talking", false);
         BotaoMicrofone.SetActive(true);
 

@@ -25,6 +25,8 @@ public class Flappy_PauseControl : MonoBehaviour
             StopCoroutine(running);
             running=null;
         }
+        // The quiz's ramp is stopped too; unpausing ramps the scale back up.
+        Flappy_Questions.instance.StopAllCoroutines();
         Time.timeScale=0;
     }
     public void UnpauseGame()

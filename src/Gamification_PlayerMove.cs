@@ -36,7 +36,7 @@ public class Gamification_PlayerMove : MonoBehaviour {
     {
         while (true)
         {
-            yield return new WaitForSecondsRealtime(2+(Random.Range(0,20)/10));
+            yield return new WaitForSecondsRealtime(2+(Random.Range(0,20)/10f));
             animethis.SetTrigger("blink");
         }        
     }

@@ -49,7 +49,7 @@ public class LoginAPI : MonoBehaviour
             {
                 yield return www.SendWebRequest();
 
-                if (www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     Debug.Log(www.error);
                     dropUnits.ClearOptions();
@@ -159,9 +159,9 @@ public class LoginAPI : MonoBehaviour
                     UserDetails userdet = JsonUtility.FromJson<UserDetails>(Json);
                     if (userdet.status == 200)
                     {
-                        string reference = unitsList[referenceDb()].reference_db;
-                        string iplocal = unitsList[referenceDb()].ip_local;
-                        string idunit = unitsList[referenceDb()].idunits.ToString();
+                        string reference = unitsList[refdb].reference_db;
+                        string iplocal = unitsList[refdb].ip_local;
+                        string idunit = unitsList[refdb].idunits.ToString();
                         string usertype = userdet.response[0].idusertype.ToString();
                         
                         WriteFile wr = GetComponent<WriteFile>();
@@ -172,7 +172,8 @@ public class LoginAPI : MonoBehaviour
                         PlayerPrefs.SetInt("IDMat", Convert.ToInt32(usu.text));
                         PlayerPrefs.SetString("Pass", senha.text);
                         PlayerPrefs.SetString("DB", reference);
-                        PlayerPrefs.SetInt("IDUnit", unitsList[referenceDb()].idunits);
+                        PlayerPrefs.SetString("IPLocal", iplocal);
+                        PlayerPrefs.SetInt("IDUnit", unitsList[refdb].idunits);
                         PlayerPrefs.SetString("token", userdet.token);
                         PlayerPrefs.SetInt("Logado", 1);
                         
@@ -231,7 +232,7 @@ public class LoginAPI : MonoBehaviour
                     UserDetails userdet = JsonUtility.FromJson<UserDetails>(Json);
                     if (userdet.status == 200)
                     {
-                        string iplocal = "203.0.113.10";
+                        string iplocal = PlayerPrefs.GetString("IPLocal", "203.0.113.10");
                         string usertype = userdet.response[0].idusertype.ToString();
 
                         WriteFile wr = GetComponent<WriteFile>();

@@ -53,6 +53,7 @@ public class ReadingFile : MonoBehaviour
         StreamReader reader = new StreamReader(filePath);
 
         string readString = reader.ReadToEnd();
+        reader.Close();
 
         string[] fileData = readString.Split(';');
 
@@ -63,7 +64,6 @@ public class ReadingFile : MonoBehaviour
         idUnit = fileData[4];
         int.TryParse(fileData[5], out int type);
         userType = (UserType)type;
-        iploc = "203.0.113.10";
         if (iplocal)
         {
           route = $"http://localhost:1337";
@@ -72,8 +72,6 @@ public class ReadingFile : MonoBehaviour
         {
           route = $"http://{iploc}:1337";
         }
-
-        reader.Close();
       }
     }
     catch (System.Exception e)

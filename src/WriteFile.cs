@@ -68,7 +68,7 @@ public class WriteFile : MonoBehaviour
 
     public void CreateFile(string usuario, string senha, string reference, string iplocal, string idunit, string userType)
     {
-        string input = reference + ".dbo.;" + usuario + ";" + senha + ";" + iplocal + ";" + idunit + ";" + userType;
+        string input = reference + ".dbo.;" + usuario + ";;" + iplocal + ";" + idunit + ";" + userType;
         File.WriteAllText(getFile("login.txt"), input);
 
         StartCoroutine(RobotData.RegisterRobotLogin(

@@ -11,7 +11,7 @@ public class GamesTests : HostTest
         Host.RegisterScene("Virus", VirusScene);
         token = ServerToken("2001", "norte789", "escola_norte");
         PlayerPrefs.SetString("token", token);
-        File.WriteAllText(Path.Combine(DataPath, "login.txt"), "escola_norte.dbo.;2001;norte789;localhost;2;3");
+        File.WriteAllText(Path.Combine(DataPath, "login.txt"), "escola_norte.dbo.;2001;norte789;escola.example;2;3");
     }
 
     string token;

@@ -61,7 +61,7 @@ public abstract class HostTest : IDisposable
     }
 
     protected void WriteLoginFile(string login = "1001", string password = "senha123") =>
-        File.WriteAllText(Path.Combine(DataPath, "login.txt"), $"escola_centro.dbo.;{login};{password};localhost;1;4");
+        File.WriteAllText(Path.Combine(DataPath, "login.txt"), $"escola_centro.dbo.;{login};{password};escola.example;1;4");
 
     protected static void SetLoggedIn(int login = 1001, string password = "senha123")
     {

@@ -26,7 +26,7 @@ public class LoginTests : HostTest
         Host.Frames(2);
         Assert.Equal(new[] { "Select your unity...", "Escola Centro", "Escola Norte" }, Find<Dropdown>("DropUnits").options.Select(o => o.text));
         Fill(1, "1001", "senha123");
-        Assert.Equal("escola_centro.dbo.;1001;senha123;localhost;1;4", File.ReadAllText(Path.Combine(DataPath, "login.txt")));
+        Assert.Equal("escola_centro.dbo.;1001;;escola.example;1;4", File.ReadAllText(Path.Combine(DataPath, "login.txt")));
         Assert.Equal(1, PlayerPrefs.GetInt("Logado"));
         Assert.Equal(1001, PlayerPrefs.GetInt("IDMat"));
         Assert.Contains("SampleScene", Host.LoadedScenes);
