@@ -151,8 +151,13 @@ public class SettingsTests : HostTest
         Assert.False(button.canClick);
         Host.Seconds(0.9f);
         Assert.True(button.canClick);
-        Find<ConfigController>("Config").GoBack();
-        Host.Seconds(2);
+        var log = Log(() =>
+        {
+            Find<ConfigController>("Config").GoBack();
+            Find<ConfigController>("Config").GoBack();
+            Host.Seconds(2);
+        });
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Scene loaded: Transition"));
         Assert.DoesNotContain("Config", Host.LoadedScenes);
         Assert.Contains("SampleScene", Host.LoadedScenes);
     }
