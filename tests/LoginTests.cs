@@ -73,6 +73,21 @@ public class LoginTests : HostTest
     }
 
     [Fact]
+    public void UnitsRetryAfterAnHttpErrorWithAPageForABody()
+    {
+        using var down = new System.Net.HttpListener();
+        down.Prefixes.Add("http://127.0.0.1:18999/");
+        down.Start();
+        down.GetContextAsync().ContinueWith(t => { t.Result.Response.StatusCode = 503; t.Result.Response.Close(new byte[] { (byte)'<' }, false); });
+        Environment.SetEnvironmentVariable("IXNENO_BACKEND", "http://127.0.0.1:18999");
+        Host.Start("Login");
+        Host.Frames(2);
+        Environment.SetEnvironmentVariable("IXNENO_BACKEND", Server.Url);
+        Host.Seconds(5.1f);
+        Assert.Equal(3, Find<Dropdown>("DropUnits").options.Count);
+    }
+
+    [Fact]
     public void ShowPasswordButtonTogglesThePasswordField()
     {
         Host.Start("Login");
