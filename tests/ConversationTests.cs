@@ -72,6 +72,19 @@ public class ConversationTests : HostTest
     }
 
     [Fact]
+    public void AFailedFirstTurnBringsTheMicButtonBack()
+    {
+        Open();
+        Host.SetMouse(Vector2.zero, true);
+        Host.Seconds(1.5f);
+        Environment.SetEnvironmentVariable("IXNENO_BACKEND", null);
+        Host.SetMouse(Vector2.zero, false);
+        Host.Seconds(1);
+        Assert.NotNull(GameObject.Find("Micro"));
+        Assert.False(Find<Animator>("Canvas - Conversation").GetBool("Talking"));
+    }
+
+    [Fact]
     public void SubtitlesToggleIgnoresASecondPressWithinOneSecond()
     {
         Open();
