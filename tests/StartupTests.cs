@@ -22,6 +22,7 @@ public class StartupTests : HostTest
     public void ReloginAcceptedGoesToMainMenuAndReadingFileReadsTheLoginFile()
     {
         SetLoggedIn();
+        PlayerPrefs.SetString("IPLocal", "escola.example");
         WriteLoginFile();
         Host.RegisterScene("SampleScene", () => new GameObject("Reader", typeof(ReadingFile)).GetComponent<ReadingFile>().iplocal = true);
         Host.Start("Start");
@@ -32,6 +33,7 @@ public class StartupTests : HostTest
         Assert.Equal("1001", ReadingFile.idmatricula);
         Assert.Equal("escola_centro.dbo.", ReadingFile.banco);
         Assert.Equal("http://localhost:1337", ReadingFile.route);
+        Assert.Equal("escola.example", ReadingFile.iploc);
         Assert.Contains("\"idusers\":1001", Post("/api/users/getloginzoerobot", ("robot_id", RobotData.GetAndroidID())));
     }
 
