@@ -94,6 +94,13 @@ public class FlierTests : HostTest
         Flappy_Questions.instance.AnswerThis(Find<Text>("Answer1").text == "4" ? Find<Text>("Answer1") : Find<Text>("Answer2"));
         Assert.Null(GameObject.Find("Question"));
         Assert.NotNull(GameObject.Find("Coin(Clone)"));
+        Host.Seconds(2.1f);
+        Assert.Equal(1, Time.timeScale);
+
+        box.SetActive(true);
+        box.transform.position = flier.transform.position;
+        Host.Frames(1);
+        Flappy_Questions.instance.AnswerThis(Find<Text>("Answer1"));
         var pause = Find<Flappy_PauseControl>("Pause");
         Host.Seconds(1);
         pause.PauseGame();
