@@ -383,7 +383,7 @@ public class Conversation : MonoBehaviour
 
             if (www.isNetworkError || www.isHttpError)  // Se houve erro
             {
-                UnityEngine.Debug.LogWarning(www.error);
+                Debug.LogWarning(www.error);
             }
 
             else
@@ -400,7 +400,7 @@ public class Conversation : MonoBehaviour
                 int end = newresponse.IndexOf("\"><");
 
                 newresponse = newresponse.Remove(end);
-                UnityEngine.Debug.Log(newresponse);
+                Debug.Log(newresponse);
 
                 sessionID = newresponse;
 
@@ -484,8 +484,8 @@ public class Conversation : MonoBehaviour
 
             if (www.isNetworkError || www.isHttpError)
             {
-                UnityEngine.Debug.Log(www.error);
-                UnityEngine.Debug.Log(www.downloadHandler.text);
+                Debug.Log(www.error);
+                Debug.Log(www.downloadHandler.text);
             }
             else
             {

@@ -33,7 +33,7 @@ public class Flappy_Pooling : MonoBehaviour
             GameObject obj;
             for (int i = 0; i < pool.amountToPool; i++)
             {
-                obj = GameObject.Instantiate(pool.objectToPool) as GameObject;
+                obj = Instantiate(pool.objectToPool);
                 obj.SetActive(false);
                 pool.pooledObjects.Add(obj);
             }

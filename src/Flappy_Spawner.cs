@@ -96,7 +96,7 @@ public class Flappy_Spawner : MonoBehaviour
                 // sub is the speed capped at 3, minus slow motion, and the wait between rows is 4
                 // - sub. At speed 1 a row comes every 3 seconds; at the cap, one comes every
                 // second.
-                float sub = 1.0f * speeed;
+                float sub = speeed;
                 if(sub > 3)
                 {
                     sub=3;
@@ -156,9 +156,7 @@ public class Flappy_Spawner : MonoBehaviour
         GameObject.Find("Score").GetComponent<Text>().text="You scored "+points+" points";
         // Coins are points / 80, truncated, plus one per coin object. For example, 170 points and
         // 2 right answers give 2 + 2 = 4.
-        float div=(float)points;
-        div/=80;
-        int coins=(int)div;
+        int coins=points/80;
         coins+=coinsObjs.Count;
         foreach(GameObject obs in coinsObjs)
         {

@@ -15,7 +15,7 @@ public class Gamification_HUDControl : MonoBehaviour {
         animeCamera = GameObject.Find("CameraMove").GetComponent<Animator>();
         if (Camera.main.name != "Main Camera")
         {
-            Destroy(GameObject.Find("MainMenu Camera").gameObject);
+            Destroy(GameObject.Find("MainMenu Camera"));
         }
     }
     public void ReceiveInfo(Gamification_GameInfo rInfo, int n)

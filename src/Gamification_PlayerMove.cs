@@ -47,7 +47,7 @@ public class Gamification_PlayerMove : MonoBehaviour {
             if (CheckClick())
             {
                 targetPosition = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                GameObject m = Instantiate(objModel) as GameObject;
+                GameObject m = Instantiate(objModel);
                 m.transform.position = targetPosition;
                 Destroy(m, 1f);
                 if (targetPosition.y > transform.position.y)
@@ -63,7 +63,7 @@ public class Gamification_PlayerMove : MonoBehaviour {
             else
             {
                 Vector3 posClick = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                GameObject m = Instantiate(objModelCant) as GameObject;
+                GameObject m = Instantiate(objModelCant);
                 m.transform.position = new Vector3(posClick.x, posClick.y, 0);
                 Destroy(m, 1f);
 

@@ -23,37 +23,37 @@ public class GiveUpBtnBehaviour : MonoBehaviour, IPointerDownHandler, IPointerUp
 
 	public void FixedUpdate()
 	{
-		if (this.isHolding)
+		if (isHolding)
 		{
-			if (this.filledPc < 1.0f)
+			if (filledPc < 1.0f)
 			{
 				// From empty, about one second of holding fills the bar; inside FixedUpdate,
 				// deltaTime is the fixed step.
-				this.filledPc += Time.deltaTime * 1f;
+				filledPc += Time.deltaTime;
 			}
-			else if (this.filledPc >= 1.0f)
+			else if (filledPc >= 1.0f)
 			{
-				if (this.returnToMainMenu)
+				if (returnToMainMenu)
 				{
 					SceneManager.LoadScene(1);
 				}
 				else SceneManager.LoadScene(9);
 			}
 		}
-		else if (this.filledPc > 0f)
+		else if (filledPc > 0f)
 		{
-			this.filledPc -= Time.deltaTime * 1f;
+			filledPc -= Time.deltaTime;
 		}
-		this.loadImg.fillAmount = this.filledPc;
+		loadImg.fillAmount = filledPc;
 	}
 
 	public void OnPointerDown(PointerEventData data)
 	{
-		this.isHolding = true;
+		isHolding = true;
 	}
 
 	public void OnPointerUp(PointerEventData data)
 	{
-		this.isHolding = false;
+		isHolding = false;
 	}
 }

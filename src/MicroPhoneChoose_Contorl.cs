@@ -28,7 +28,7 @@ public class MicroPhoneChoose_Contorl : MonoBehaviour
         // Rows from the previous listing are destroyed before the new ones are created.
         foreach (var g in objsMicros)
         {
-            Destroy(g.gameObject);
+            Destroy(g);
         }
         if (Microphone.devices.Length > 0)
         {
@@ -62,7 +62,7 @@ public class MicroPhoneChoose_Contorl : MonoBehaviour
                 if (i == valueMic)
                 {
                     something = true;
-                    obj.GetComponent<MicroOption>().SetThis(true, true);
+                    micro.SetThis(true, true);
                 }
             }
             // Reached when valueMic is negative, since no row index matches it; the first row is

@@ -74,20 +74,20 @@ public class MitsukuFace : MonoBehaviour
 
             if (index < 10)
             {
-                url = nameBase + "00" + (index);
+                url = nameBase + "00" + index;
             }
             else if (index < 100)
             {
-                url = nameBase + "0" + (index);
+                url = nameBase + "0" + index;
             }
             else
             {
-                url = nameBase + (index);
+                url = nameBase + index;
 
             }
 
 
-            img.sprite = (Sprite)Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+            img.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
 
             index++;
 
@@ -107,15 +107,15 @@ public class MitsukuFace : MonoBehaviour
 
             if (index < 10)
             {
-                url = nameBase + "0" + (index);
+                url = nameBase + "0" + index;
             }
             else
             {
-                url = nameBase + (index);
+                url = nameBase + index;
             }
 
 
-            img.sprite = (Sprite)Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+            img.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
 
             index++;
 

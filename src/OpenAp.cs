@@ -555,8 +555,8 @@ public class OpenAp : MonoBehaviour
     {
         GameObject all = GameObject.Find("All");
 
-        UnityEngine.UI.Image back = all.GetComponent<UnityEngine.UI.Image>();
-        UnityEngine.UI.Mask mask = all.GetComponent<UnityEngine.UI.Mask>();
+        Image back = all.GetComponent<Image>();
+        Mask mask = all.GetComponent<Mask>();
 
         back.enabled = true;
         mask.enabled = true;

@@ -66,7 +66,7 @@ public class ReadingFile : MonoBehaviour
         userType = (UserType)type;
         if (iplocal)
         {
-          route = $"http://localhost:1337";
+          route = "http://localhost:1337";
         }
         else
         {

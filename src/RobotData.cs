@@ -5,11 +5,8 @@ using UnityEngine.Networking;
 using System;
 using System.Threading.Tasks;
 using System.Net.Http;
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Linq;
-using UnityEngine;
-using UnityEngine.Networking;
 
 public class RobotData : MonoBehaviour
 {
@@ -70,7 +67,7 @@ public class RobotData : MonoBehaviour
         HttpResponseMessage response = await httpClient.PostAsync(apiUrl, content);
         string jsonResponse = await response.Content.ReadAsStringAsync();
 
-        UnityEngine.Debug.Log("📩 Resposta: " + response.StatusCode);
+        Debug.Log("📩 Resposta: " + response.StatusCode);
 
         if (response.IsSuccessStatusCode)
         {
@@ -79,26 +76,26 @@ public class RobotData : MonoBehaviour
           if (parsedResponse != null && parsedResponse.Count > 0)
           {
             RobotLoginData loginData = parsedResponse[0];
-            UnityEngine.Debug.Log("✅ Robot ID: " + loginData.robot_id);
-            UnityEngine.Debug.Log($"✅ Usuário ID: {loginData.idusers}");
-            UnityEngine.Debug.Log($"✅ Unidade ID: {loginData.idunits}");
-            UnityEngine.Debug.Log("✅ Banco: " + loginData.db);
-            UnityEngine.Debug.Log($"✅ Tipo de Usuário: {loginData.idusertype}");
+            Debug.Log("✅ Robot ID: " + loginData.robot_id);
+            Debug.Log($"✅ Usuário ID: {loginData.idusers}");
+            Debug.Log($"✅ Unidade ID: {loginData.idunits}");
+            Debug.Log("✅ Banco: " + loginData.db);
+            Debug.Log($"✅ Tipo de Usuário: {loginData.idusertype}");
             return loginData;
           }
           else
           {
-            UnityEngine.Debug.LogWarning("⚠️ Nenhum dado encontrado para este robô.");
+            Debug.LogWarning("⚠️ Nenhum dado encontrado para este robô.");
           }
         }
         else
         {
-          UnityEngine.Debug.LogError("❌ Erro ao buscar login: " + response.ReasonPhrase);
+          Debug.LogError("❌ Erro ao buscar login: " + response.ReasonPhrase);
         }
       }
       catch (Exception e)
       {
-        UnityEngine.Debug.LogError("🚨 Exceção ao buscar login: " + e.Message);
+        Debug.LogError("🚨 Exceção ao buscar login: " + e.Message);
       }
     }
     return null;
@@ -124,11 +121,11 @@ public class RobotData : MonoBehaviour
 
       if (request.responseCode == 200)
       {
-        UnityEngine.Debug.Log("Login registrado com sucesso!");
+        Debug.Log("Login registrado com sucesso!");
       }
       else
       {
-        UnityEngine.Debug.LogError("Erro ao registrar login: " + request.error);
+        Debug.LogError("Erro ao registrar login: " + request.error);
       }
     }
   }
@@ -150,11 +147,11 @@ public class RobotData : MonoBehaviour
 
       if (request.responseCode == 200)
       {
-        UnityEngine.Debug.Log("Microfone atualizado com sucesso!");
+        Debug.Log("Microfone atualizado com sucesso!");
       }
       else
       {
-        UnityEngine.Debug.LogError("Erro ao atualizar microfone: " + request.error);
+        Debug.LogError("Erro ao atualizar microfone: " + request.error);
       }
     }
   }

@@ -43,7 +43,7 @@ public class TakePhoto : MonoBehaviour
     if (!camAvailable)
       return;
 
-    float ratio = (float)webCamTexture.width / (float)webCamTexture.height;
+    float ratio = (float)webCamTexture.width / webCamTexture.height;
     fit.aspectRatio = ratio;
 
     float scaleY = webCamTexture.videoVerticallyMirrored ? -1f : 1f;

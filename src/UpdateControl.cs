@@ -8,7 +8,6 @@ public class UpdateControl : MonoBehaviour
     }
     public void DontUpdate()
     {
-        GameObject updateControl = this.gameObject;
-        Destroy(updateControl);
+        Destroy(gameObject);
     }
 }

@@ -38,41 +38,41 @@ public class VirusBehaviour : MonoBehaviour, IPointerClickHandler
 		// anything above 20 gives 1 second.
 		if (wsp.waveCount >= 0 && wsp.waveCount <= 5)
 		{
-			this.timeToWait = 2.5f;
+			timeToWait = 2.5f;
 		}
 		else if (wsp.waveCount > 5 && wsp.waveCount <= 10)
 		{
-			this.timeToWait = 2f;
+			timeToWait = 2f;
 		}
 		else if (wsp.waveCount > 10 && wsp.waveCount <= 20)
 		{
-			this.timeToWait = 1.5f;
+			timeToWait = 1.5f;
 		}
 		else if (wsp.waveCount > 20)
 		{
-			this.timeToWait = 1f;
+			timeToWait = 1f;
 		}
-		this.deathLoop = StartCoroutine(this.TakeHealth());
+		deathLoop = StartCoroutine(TakeHealth());
 	}
 
 	public void OnPointerClick(PointerEventData data)
 	{
 		// isAlive stops a second tap from scoring again during the half second before destruction.
-		if (this.isAlive)
+		if (isAlive)
 		{
-			this.killed = true;
+			killed = true;
 			Death();
 			// Stopping the countdown keeps a tapped virus from also taking health.
-			StopCoroutine(this.deathLoop);
+			StopCoroutine(deathLoop);
 			WhackManager.instance.AddPoint();
 		}
 	}
 
 	public void Death()
 	{
-		if (!anim) this.anim = this.GetComponent<Animator>();
-		this.isAlive = false;
-		if (this.killed)
+		if (!anim) anim = GetComponent<Animator>();
+		isAlive = false;
+		if (killed)
 		{
 			GetComponent<Image>().sprite = dead;
 			anim.SetTrigger("Die");
@@ -82,13 +82,13 @@ public class VirusBehaviour : MonoBehaviour, IPointerClickHandler
 			GetComponent<Image>().sprite = rs;
 			anim.SetTrigger("Rs");
 		}
-		Destroy(this.gameObject, 0.5f);
-		this.transform.parent.GetComponent<WhackSpawner>().SpawnDied();
+		Destroy(gameObject, 0.5f);
+		transform.parent.GetComponent<WhackSpawner>().SpawnDied();
 	}
 
 	private IEnumerator TakeHealth()
 	{
-		yield return new WaitForSeconds(this.timeToWait);
+		yield return new WaitForSeconds(timeToWait);
 		WhackManager.instance.RemoveHealth();
 		Death();
 	}

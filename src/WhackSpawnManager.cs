@@ -55,7 +55,7 @@ public class WhackSpawnManager : MonoBehaviour
         // Spawners are collected from the children on first use.
         if(spawners.Count == 0)
         {
-            spawners.AddRange(this.GetComponentsInChildren<WhackSpawner>());
+            spawners.AddRange(GetComponentsInChildren<WhackSpawner>());
         }
         // Picking a spawner that already holds a virus spawns nothing on that tick.
         spawners[Random.Range(0,spawners.Count)].SpawnEnemy();

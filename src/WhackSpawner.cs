@@ -2,10 +2,6 @@
  * A spawn point that holds at most one virus at a time. The virus calls SpawnDied from Death to
  * free the slot.
  */
-using System.Xml.Schema;
-using System.Security.Cryptography;
-using System.Linq.Expressions;
-using Unity.Mathematics;
 using UnityEngine;
 
 public class WhackSpawner : MonoBehaviour
@@ -25,7 +21,7 @@ public class WhackSpawner : MonoBehaviour
             {
                 // The virus is created as a child, which lets it reach this spawner through its
                 // parent.
-                GameObject obj=Instantiate(toSpawn,this.transform,false);
+                Instantiate(toSpawn,transform,false);
                 alreadySpawned=true;
             }
         }

@@ -13,8 +13,8 @@ public class WhackStartBehaviour : MonoBehaviour
 
     public void Awake()
     {
-        this.anim= this.GetComponent<Animator>();
-        this.startBtn = this.GetComponentInChildren<Button>();
+        anim= GetComponent<Animator>();
+        startBtn = GetComponentInChildren<Button>();
         startBtn.onClick.AddListener(HandleClick);
     }
 

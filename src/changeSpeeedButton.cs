@@ -8,7 +8,7 @@ public class changeSpeeedButton : MonoBehaviour {
 	private Animator anime;
 	public float speed;
 	void Start () {
-		anime = this.GetComponent<Animator>();
+		anime = GetComponent<Animator>();
 		anime.SetFloat("speed",speed);
 	}
 }
