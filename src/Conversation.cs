@@ -395,8 +395,7 @@ public class Conversation : MonoBehaviour
                 // custid="abc"><x gives abc.
                 int start = response.IndexOf("custid=\"");
 
-                string newresponse = response;
-                newresponse = newresponse.Remove(0, start + 8);
+                string newresponse = response.Remove(0, start + 8);
                 int end = newresponse.IndexOf("\"><");
 
                 newresponse = newresponse.Remove(end);
@@ -505,15 +504,12 @@ public class Conversation : MonoBehaviour
 
                     if (answer.TextoAudio.Contains("<image>"))
                     {
-                        string Link = "";
-
-
                         // Takes the text between the first '>' and the next '<', e.g.
                         // "<image>pic</image>" gives "pic".
-                        Link = answer.TextoAudio.Split('>')[1].Split('<')[0];
-                        Debug.Log(Link);
+                        string link = answer.TextoAudio.Split('>')[1].Split('<')[0];
+                        Debug.Log(link);
 
-                        StartCoroutine(LoadImage(Link));
+                        StartCoroutine(LoadImage(link));
                     }
 
                     // Loads the answer audio and sets it on the source; playback starts later in

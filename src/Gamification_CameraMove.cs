@@ -9,7 +9,7 @@ public class Gamification_CameraMove : MonoBehaviour
     private void Awake()
     {
         instance = this; //Make this Class Accessible by others
-        player = GameObject.Find("Player").GetComponent<Transform>(); //Gets the player position
+        player = GameObject.Find("Player").transform; //Gets the player position
     }
     void FixedUpdate()
     {

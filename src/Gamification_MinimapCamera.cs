@@ -6,7 +6,7 @@ public class Gamification_MinimapCamera : MonoBehaviour {
     public Vector2 dif = new Vector2(0, 0);
     private void Awake()
     {
-        player = GameObject.Find("Player").GetComponent<Transform>();
+        player = GameObject.Find("Player").transform;
     }
     void FixedUpdate()
     {

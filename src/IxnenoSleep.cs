@@ -25,8 +25,7 @@ public class IxnenoSleep : MonoBehaviour
     IEnumerator RollAwake()
     {
         yield return runAnimeGlassNegative("Ixneno Sleeping - _00","Sleeping",0,108);
-        GameObject obj = GameObject.Find("EffectSleep");
-        Destroy(obj);
+        Destroy(GameObject.Find("EffectSleep"));
         OpenAp ap = GameObject.Find("Controller").GetComponent<OpenAp>();
         ap.WakeUpIxneno();
     }

@@ -33,9 +33,7 @@ public class LoginAPI : MonoBehaviour
     }
     private int referenceDb()
     {
-        int val = dropUnits.value;
-        val--;
-        return val;
+        return dropUnits.value - 1;
     }
     IEnumerator ConsultaUnits()
     {
@@ -68,15 +66,13 @@ public class LoginAPI : MonoBehaviour
 
                         List<string> optionHelp = new List<string>();
                         optionHelp.Add("Select your unity...");
-                        List<string> auxOption = optionHelp;
 
-                        dropUnits.AddOptions(auxOption);
+                        dropUnits.AddOptions(optionHelp);
 
                         for (int i = 0; i < units.response.Length; i++)
                         {
-                            List<string> optionH = new List<string>();
-                            optionH.Add(units.response[i].unityname);
-                            List<string> option = optionH;
+                            List<string> option = new List<string>();
+                            option.Add(units.response[i].unityname);
 
                             dropUnits.AddOptions(option);
 

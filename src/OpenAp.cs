@@ -106,8 +106,7 @@ public class OpenAp : MonoBehaviour
     {
         controlAnimator.SetTrigger("DontMakeOp");
 
-        GameObject laranja = GameObject.Find("FirstBackGround");
-        Destroy(laranja);
+        Destroy(GameObject.Find("FirstBackGround"));
 
         var backTransl = GameObject.Find("All").GetComponent<Mask>();
 
@@ -184,9 +183,7 @@ public class OpenAp : MonoBehaviour
 
         ImageSong = GameObject.Find("Sound").GetComponent<Image>();
 
-        GameObject takePic = GameObject.Find("TakePic");
-
-        Destroy(takePic);
+        Destroy(GameObject.Find("TakePic"));
 
         string cena = PlayerPrefs.GetString("Cena");
 
@@ -221,8 +218,7 @@ public class OpenAp : MonoBehaviour
         var newText = Instantiate(resu, resu.transform.parent);
 
         ChangePositionNNameObj(newText.name, "cvText", new Vector2(165, -135));
-        var txt = newText.GetComponent<Text>();
-        txt.text = "Conversation";
+        newText.GetComponent<Text>().text = "Conversation";
     }
 
     void ChangePositionNNameObj(string objName, string newname, Vector2 pos)
@@ -238,7 +234,7 @@ public class OpenAp : MonoBehaviour
     {
         GameObject updateScreen = Instantiate(Resources.Load<GameObject>("UpdateScreen/UpdateScreen"));
 
-        updateScreen.transform.parent = GameObject.Find("Canvas").GetComponent<Transform>();
+        updateScreen.transform.parent = GameObject.Find("Canvas").transform;
 
         updateScreen.transform.localScale = new Vector3(1f, 1f, 1f);
 
@@ -271,8 +267,7 @@ public class OpenAp : MonoBehaviour
         hour = GameObject.Find("Hour").GetComponent<Text>();
         while (true)
         {
-            string txt = System.DateTime.Now.ToShortTimeString();
-            hour.text = txt;
+            hour.text = System.DateTime.Now.ToShortTimeString();
 
             yield return new WaitForSecondsRealtime(60f);
         }
@@ -353,8 +348,7 @@ public class OpenAp : MonoBehaviour
     IEnumerator waitToDestroyIxneno()
     {
         yield return new WaitForSecondsRealtime(2);
-        GameObject obj = GameObject.Find("IxnenoSleep");
-        obj.SetActive(false);
+        GameObject.Find("IxnenoSleep").SetActive(false);
     }
 
     public void OpenSettings()
@@ -464,12 +458,11 @@ public class OpenAp : MonoBehaviour
         };
     }
 
-    IEnumerator openAppwait(string bundleidinsert)
+    IEnumerator openAppwait(string bundleId)
     {
         yield return new WaitForSecondsRealtime(.75f);
 
         bool fail = false;
-        string bundleId = bundleidinsert;
         string activityName = "com.unity3d.player.UnityPlayerActivity";
         
         AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
@@ -503,12 +496,11 @@ public class OpenAp : MonoBehaviour
         ca.Dispose();
     }
     
-    IEnumerator openAppwait2(string bundleidinsert)
+    IEnumerator openAppwait2(string bundleId)
     {
         yield return new WaitForSecondsRealtime(.75f);
 
         bool fail = false;
-        string bundleId = bundleidinsert;
 
         AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");

@@ -11,11 +11,7 @@ public class WriteFile : MonoBehaviour
 
     string getFile(string file)
     {
-        string folder = Application.persistentDataPath;
-
-        string actual = Path.Combine(folder, file);
-
-        return actual;
+        return Path.Combine(Application.persistentDataPath, file);
     }
 
     public int CheckMicro()
@@ -107,10 +103,6 @@ public class WriteFile : MonoBehaviour
 
     public WWW getAudioFile(string path)
     {
-        string audioToLoad = path;
-
-        WWW request = new WWW(audioToLoad);
-
-        return request;
+        return new WWW(path);
     }
 }
