@@ -114,34 +114,34 @@ public class Conversation : MonoBehaviour
 
         //Eye
         string eye = itens[0];
-        List<Image> LeftEye = new List<Image>(2);
-        LeftEye.Add(GameObject.Find("Left_Eye").GetComponent<Image>());
-        LeftEye.Add(GameObject.Find("Right_Eye").GetComponent<Image>());
+        List<Image> eyes = new List<Image>(2);
+        eyes.Add(GameObject.Find("Left_Eye").GetComponent<Image>());
+        eyes.Add(GameObject.Find("Right_Eye").GetComponent<Image>());
 
-        yield return StartCoroutine(DownloadPhoto(eye, LeftEye));
+        yield return StartCoroutine(DownloadPhoto(eye, eyes));
 
         //Cheek
         string cheek = itens[1];
-        List<Image> RightCheek = new List<Image>(2);
-        RightCheek.Add(GameObject.Find("Bochecha_Right").GetComponent<Image>());
-        RightCheek.Add(GameObject.Find("Bochecha").GetComponent<Image>());
+        List<Image> cheeks = new List<Image>(2);
+        cheeks.Add(GameObject.Find("Bochecha_Right").GetComponent<Image>());
+        cheeks.Add(GameObject.Find("Bochecha").GetComponent<Image>());
 
-        yield return StartCoroutine(DownloadPhoto(cheek, RightCheek));
+        yield return StartCoroutine(DownloadPhoto(cheek, cheeks));
 
         //Feature
         string feat = itens[2];
-        List<Image> LeftFeat = new List<Image>(2);
-        LeftFeat.Add(GameObject.Find("FeatRight").GetComponent<Image>());
-        LeftFeat.Add(GameObject.Find("FeatLeft").GetComponent<Image>());
+        List<Image> features = new List<Image>(2);
+        features.Add(GameObject.Find("FeatRight").GetComponent<Image>());
+        features.Add(GameObject.Find("FeatLeft").GetComponent<Image>());
 
-        yield return StartCoroutine(DownloadPhoto(feat, LeftFeat));
+        yield return StartCoroutine(DownloadPhoto(feat, features));
 
         //Eyeglass
         string eyeglass = itens[3];
-        List<Image> Eyeglass = new List<Image>(1);
-        Eyeglass.Add(GameObject.Find("Eyeglass").GetComponent<Image>());
+        List<Image> eyeglasses = new List<Image>(1);
+        eyeglasses.Add(GameObject.Find("Eyeglass").GetComponent<Image>());
 
-        yield return StartCoroutine(DownloadPhoto(eyeglass, Eyeglass));
+        yield return StartCoroutine(DownloadPhoto(eyeglass, eyeglasses));
 
         //Conversation
 
@@ -156,7 +156,7 @@ public class Conversation : MonoBehaviour
     /// Returns the text after the last underscore, e.g. "a_b_0" gives "0"; a name without
     /// underscores comes back whole.
     /// </summary>
-    string StrRemove(string str)
+    string LastPart(string str)
     {
         var itens = str.Split('_');
 
@@ -166,7 +166,7 @@ public class Conversation : MonoBehaviour
     {
 
         // A "0" suffix means no item: the images lose their sprite and become fully transparent.
-        if (StrRemove(name) == "0")
+        if (LastPart(name) == "0")
         {
             foreach (var img in imgs)
             {
@@ -454,13 +454,13 @@ public class Conversation : MonoBehaviour
     {
         string path = Application.persistentDataPath + "/" + "tempAudio.wav";
 
-        bool foundWay = false;
+        bool fileFound = false;
 
-        while (!foundWay)
+        while (!fileFound)
         {
             if (File.Exists(path))
             {
-                foundWay = true;
+                fileFound = true;
             }
 
             yield return new WaitForEndOfFrame();
@@ -577,10 +577,10 @@ public class Conversation : MonoBehaviour
         {
             // Full clips plus the partial last one: held for 23.5 s, two full clips and 3.5 s give
             // 2 * 240000 + 84000 = 564000 samples.
-            int lenghtAudio = samplerate * 10 * (clips.Count - 1) + (int)startIndex;
-            if (lenghtAudio > 0)
+            int lengthAudio = samplerate * 10 * (clips.Count - 1) + (int)startIndex;
+            if (lengthAudio > 0)
             {
-                clipMicro = AudioClip.Create("Merge", lenghtAudio, 1, samplerate, false);
+                clipMicro = AudioClip.Create("Merge", lengthAudio, 1, samplerate, false);
             }
             else
             {

@@ -80,10 +80,10 @@ public class CustomizeIxneno_Screen : MonoBehaviour
 
     public void SetListOfOptions(APICustomize.GetItensResponse[] itensResponse)
     {
-        foreach (ResourcePack ressourcesPack in resources)
+        foreach (ResourcePack resourcesPack in resources)
         {
-            ressourcesPack.resources = new List<Resource>();
-            ressourcesPack.resources.Clear();
+            resourcesPack.resources = new List<Resource>();
+            resourcesPack.resources.Clear();
         }
         foreach(APICustomize.GetItensResponse itensResp in itensResponse)
         {

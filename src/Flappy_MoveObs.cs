@@ -9,7 +9,7 @@ public class Flappy_MoveObs : MonoBehaviour
     private float speedRotate=1;
     void Update()
     {
-        transform.Translate(Vector3.left * (Flappy_Spawner.speeed+Flappy_Spawner.perkSpeed-Flappy_Spawner.perkSlowMotion) * 2.5f * Time.deltaTime);
+        transform.Translate(Vector3.left * (Flappy_Spawner.speed+Flappy_Spawner.perkSpeed-Flappy_Spawner.perkSlowMotion) * 2.5f * Time.deltaTime);
         transform.Rotate(new Vector3(0,0,25*speedRotate*Time.deltaTime));
         if(transform.position.x <= -10)
         {

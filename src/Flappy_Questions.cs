@@ -20,7 +20,7 @@ public class Flappy_Questions : MonoBehaviour
        public string wrongOne;
    }
     public List<Question> questions;
-    List<Question> questionsActual;
+    List<Question> questionsLeft;
     public Text txtEnunciado,txtBtn01,txtBtn02;
     public GameObject objQuestion;
 
@@ -30,40 +30,40 @@ public class Flappy_Questions : MonoBehaviour
     void Awake()
     {
         instance = this;
-        questionsActual = new List<Question>();
+        questionsLeft = new List<Question>();
         SetQuestionList();
     }
     public void SetQuestionList()
     {
-        questionsActual.Clear();
+        questionsLeft.Clear();
         // Draws come from this copy, so removing drawn questions never changes the inspector list.
-        questionsActual.AddRange(questions.ToArray());
+        questionsLeft.AddRange(questions.ToArray());
     }
     public void ShowQuestion()
     {
         Time.timeScale=0;
-        int randomIndex = Random.Range(0,questionsActual.Count);
+        int randomIndex = Random.Range(0,questionsLeft.Count);
         objQuestion.SetActive(true);
         // A coin flip decides which button gets the right answer, so its position cannot be
         // learned.
         if(Random.Range(0,2) == 0)
         {
-            txtBtn01.text=questionsActual[randomIndex].rightOne;
-            txtBtn02.text=questionsActual[randomIndex].wrongOne;
+            txtBtn01.text=questionsLeft[randomIndex].rightOne;
+            txtBtn02.text=questionsLeft[randomIndex].wrongOne;
         }
         else
         {
-            txtBtn01.text=questionsActual[randomIndex].wrongOne;
-            txtBtn02.text=questionsActual[randomIndex].rightOne;
+            txtBtn01.text=questionsLeft[randomIndex].wrongOne;
+            txtBtn02.text=questionsLeft[randomIndex].rightOne;
         }
-        txtEnunciado.text= questionsActual[randomIndex].enunciado;
-        expectedAnswer=questionsActual[randomIndex].rightOne;
-        questionsActual.RemoveAt(randomIndex);
+        txtEnunciado.text= questionsLeft[randomIndex].enunciado;
+        expectedAnswer=questionsLeft[randomIndex].rightOne;
+        questionsLeft.RemoveAt(randomIndex);
         // The deck is refilled when one or fewer questions remain. With 4 questions, after the
         // third draw one is left, all 4 are added back, and that last question can then come up
         // twice.
-        if(questionsActual.Count <= 1){
-            questionsActual.AddRange(questions.ToArray());
+        if(questionsLeft.Count <= 1){
+            questionsLeft.AddRange(questions.ToArray());
         }
     }
     public void AnswerThis(Text txt)

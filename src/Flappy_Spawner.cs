@@ -1,6 +1,6 @@
 /*
  * Runs a flier session: it creates the player, spawns obstacle rows from pooled objects, counts
- * points and settles coins at the end. The static speeed rises slowly while a run is active.
+ * points and settles coins at the end. The static speed rises slowly while a run is active.
  * Together with perkSpeed and perkSlowMotion, it sets how fast obstacles travel in Flappy_MoveObs
  * and how long the spawner waits between rows. Flappy_Control starts the point counting and calls
  * EndFunction, and Flappy_Questions calls AnswerQuestion. RestartLevel resets this state and
@@ -22,7 +22,7 @@ public class Flappy_Spawner : MonoBehaviour
     /// These static values are read by every moving obstacle each frame, so changing them takes
     /// effect at once on the whole screen.
     /// </summary>
-    public static float speeed=1,perkSpeed=0,perkSlowMotion=0;
+    public static float speed=1,perkSpeed=0,perkSlowMotion=0;
     [System.Serializable]
     public class ListOfObjects
     {
@@ -77,11 +77,11 @@ public class Flappy_Spawner : MonoBehaviour
     }
     void Update()
     {
-        if(!Flappy_Control.ended && speeed < 3)
+        if(!Flappy_Control.ended && speed < 3)
         {
             // Speed grows by 1 every 30 seconds, so it climbs from 1 to the cap of 3 in about a
             // minute.
-            speeed+=Time.deltaTime/30;
+            speed+=Time.deltaTime/30;
         }
     }
     IEnumerator SpawnObjects()
@@ -96,7 +96,7 @@ public class Flappy_Spawner : MonoBehaviour
                 // sub is the speed capped at 3, minus slow motion, and the wait between rows is 4
                 // - sub. At speed 1 a row comes every 3 seconds; at the cap, one comes every
                 // second.
-                float sub = speeed;
+                float sub = speed;
                 if(sub > 3)
                 {
                     sub=3;
@@ -158,11 +158,11 @@ public class Flappy_Spawner : MonoBehaviour
         // 2 right answers give 2 + 2 = 4.
         int coins=points/80;
         coins+=coinsObjs.Count;
-        foreach(GameObject obs in coinsObjs)
+        foreach(GameObject coin in coinsObjs)
         {
             // The coin objects are destroyed and the list is cleared, so the next run counts coins
             // from zero.
-            Destroy(obs);
+            Destroy(coin);
         }
         coinsObjs.Clear();
         AddCoinsToAPI(coins);
@@ -192,7 +192,7 @@ public class Flappy_Spawner : MonoBehaviour
     public void RestartLevel()
     {
         Destroy(objPlayerActive);
-        speeed=1;
+        speed=1;
         Flappy_Pooling.instance.SetAllInactive();
         Flappy_Questions.instance.SetQuestionList();
         StopPlayingBlurParticle();

@@ -47,9 +47,9 @@ public class Gamification_PlayerMove : MonoBehaviour {
             if (CheckClick())
             {
                 targetPosition = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                GameObject m = Instantiate(objModel);
-                m.transform.position = targetPosition;
-                Destroy(m, 1f);
+                GameObject marker = Instantiate(objModel);
+                marker.transform.position = targetPosition;
+                Destroy(marker, 1f);
                 if (targetPosition.y > transform.position.y)
                 {
                     ChangeSprites(1);                
@@ -63,9 +63,9 @@ public class Gamification_PlayerMove : MonoBehaviour {
             else
             {
                 Vector3 posClick = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                GameObject m = Instantiate(objModelCant);
-                m.transform.position = new Vector3(posClick.x, posClick.y, 0);
-                Destroy(m, 1f);
+                GameObject marker = Instantiate(objModelCant);
+                marker.transform.position = new Vector3(posClick.x, posClick.y, 0);
+                Destroy(marker, 1f);
 
             }
 
@@ -141,9 +141,9 @@ public class Gamification_PlayerMove : MonoBehaviour {
     }
     public void ChangeSprite(Sprite spr)
     {
-        foreach(SpriteRenderer spre in ixnenoEyes)
+        foreach(SpriteRenderer eye in ixnenoEyes)
         {
-            spre.sprite = spr;
+            eye.sprite = spr;
         }
     }
 

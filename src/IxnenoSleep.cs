@@ -40,30 +40,30 @@ public class IxnenoSleep : MonoBehaviour
         }
     }
 
-    IEnumerator runAnimeGlass(string nameBase, string pasteName, int nbrframes, int startframe)
+    IEnumerator runAnimeGlass(string nameBase, string folderName, int endFrame, int startFrame)
     {
 
-        int index = startframe;
+        int index = startFrame;
 
-        while (index <= nbrframes)
+        while (index <= endFrame)
         {
 
-            string url;
+            string spriteName;
 
             if (index < 10)
             {
-                url = nameBase + "00" + index;
+                spriteName = nameBase + "00" + index;
             }
             else if (index >= 10 && index < 100)
             {
-                url = nameBase + "0" + index;
+                spriteName = nameBase + "0" + index;
             }
             else
             {
-                url = nameBase + index;
+                spriteName = nameBase + index;
             }
 
-            thisImg.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+            thisImg.sprite = Resources.Load<Sprite>("Mitsuku/" + folderName + "/" + spriteName);
 
             index++;
 
@@ -72,30 +72,30 @@ public class IxnenoSleep : MonoBehaviour
         }
     }
 
-    IEnumerator runAnimeGlassNegative(string nameBase, string pasteName, int nbrframes, int startframe)
+    IEnumerator runAnimeGlassNegative(string nameBase, string folderName, int endFrame, int startFrame)
     {
 
-        int index = startframe;
+        int index = startFrame;
 
-        while (index >= nbrframes)
+        while (index >= endFrame)
         {
 
-            string url;
+            string spriteName;
 
             if (index < 10)
             {
-                url = nameBase + "00" + index;
+                spriteName = nameBase + "00" + index;
             }
             else if (index >= 10 && index < 100)
             {
-                url = nameBase + "0" + index;
+                spriteName = nameBase + "0" + index;
             }
             else
             {
-                url = nameBase + index;
+                spriteName = nameBase + index;
             }
 
-            thisImg.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+            thisImg.sprite = Resources.Load<Sprite>("Mitsuku/" + folderName + "/" + spriteName);
 
             index--;
 

@@ -15,9 +15,9 @@ using UnityEngine.UI;
             img = GetComponent<Image>();
         }
 
-        public void changeSprite( bool b)
+        public void changeSprite( bool wasOn)
         {
-            if (b != true)
+            if (wasOn != true)
             {
                 img.sprite = on;
                 Debug.Log(" ta ON");

@@ -24,7 +24,7 @@ public class MicroPhoneChoose_Contorl : MonoBehaviour
     private List<GameObject> objsMicros = new List<GameObject>();
     public void ListMicros()
     {
-        var allignParent = transform.Find("AllignMicros");
+        var alignParent = transform.Find("AllignMicros");
         // Rows from the previous listing are destroyed before the new ones are created.
         foreach (var g in objsMicros)
         {
@@ -48,12 +48,12 @@ public class MicroPhoneChoose_Contorl : MonoBehaviour
             }
             MicroOption.chosenMic = valueMic;
             string[] microDevices = Microphone.devices;
-            bool something = false;
+            bool savedFound = false;
             objsMicros.Clear();
             var prefab = Resources.Load("MicroChoose") as GameObject;
             for (int i = 0; i < microDevices.Length; i++)
             {
-                var obj = Instantiate(prefab, allignParent);
+                var obj = Instantiate(prefab, alignParent);
                 var micro = obj.GetComponent<MicroOption>();
                 micro.SetInfo(microDevices[i], i);
                 objsMicros.Add(obj);
@@ -61,15 +61,15 @@ public class MicroPhoneChoose_Contorl : MonoBehaviour
                 // previous row is reverted.
                 if (i == valueMic)
                 {
-                    something = true;
+                    savedFound = true;
                     micro.SetThis(true, true);
                 }
             }
             // Reached when valueMic is negative, since no row index matches it; the first row is
             // then chosen and its index saved.
-            if (!something)
+            if (!savedFound)
             {
-                allignParent.GetChild(0).GetComponent<MicroOption>().SetThis(true, true);
+                alignParent.GetChild(0).GetComponent<MicroOption>().SetThis(true, true);
                 UpdateFile("0");
             }
         }

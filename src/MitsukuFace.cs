@@ -58,9 +58,9 @@ public class MitsukuFace : MonoBehaviour
         }
     }
 
-    IEnumerator runAnimeGlass(string nameBase, string pasteName, int nbrframes, int startframe, AudioClip clip = null)
+    IEnumerator runAnimeGlass(string nameBase, string folderName, int endFrame, int startFrame, AudioClip clip = null)
     {
-        int index = startframe;
+        int index = startFrame;
 
         if (clip != null)
         {
@@ -68,26 +68,26 @@ public class MitsukuFace : MonoBehaviour
             audio.Play();
         }
 
-        while (index <= nbrframes)
+        while (index <= endFrame)
         {
-            string url;
+            string spriteName;
 
             if (index < 10)
             {
-                url = nameBase + "00" + index;
+                spriteName = nameBase + "00" + index;
             }
             else if (index < 100)
             {
-                url = nameBase + "0" + index;
+                spriteName = nameBase + "0" + index;
             }
             else
             {
-                url = nameBase + index;
+                spriteName = nameBase + index;
 
             }
 
 
-            img.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+            img.sprite = Resources.Load<Sprite>("Mitsuku/" + folderName + "/" + spriteName);
 
             index++;
 
@@ -97,25 +97,25 @@ public class MitsukuFace : MonoBehaviour
         }
     }
 
-    IEnumerator runAnimeGlassLess0(string nameBase, string pasteName, int nbrframes, int startframe)
+    IEnumerator runAnimeGlassLess0(string nameBase, string folderName, int endFrame, int startFrame)
     {
-        int index = startframe;
+        int index = startFrame;
 
-        while (index <= nbrframes)
+        while (index <= endFrame)
         {
-            string url;
+            string spriteName;
 
             if (index < 10)
             {
-                url = nameBase + "0" + index;
+                spriteName = nameBase + "0" + index;
             }
             else
             {
-                url = nameBase + index;
+                spriteName = nameBase + index;
             }
 
 
-            img.sprite = Resources.Load<Sprite>("Mitsuku/" + pasteName + "/" + url);
+            img.sprite = Resources.Load<Sprite>("Mitsuku/" + folderName + "/" + spriteName);
 
             index++;
 

@@ -53,15 +53,15 @@ public class ObjectsRect : MonoBehaviour
     }
     IEnumerator AdjustToCenter()
     {
-        var laspos = thisRect.anchoredPosition;
+        var lastPos = thisRect.anchoredPosition;
         float distanceLast = 99;
         // Polls every 0.15 s until the container has moved 15 units or less since the previous
         // poll.
         while (distanceLast > 15)
         {
             yield return new WaitForSecondsRealtime(.15f);
-            distanceLast = Vector2.Distance(laspos, thisRect.anchoredPosition);
-            laspos = thisRect.anchoredPosition;
+            distanceLast = Vector2.Distance(lastPos, thisRect.anchoredPosition);
+            lastPos = thisRect.anchoredPosition;
         }
         float yFactor = thisRect.anchoredPosition.y;
         float speed = 1;
@@ -123,9 +123,9 @@ public class ObjectsRect : MonoBehaviour
         }
         
     }
-    void AdvanceObj(bool posicion)
+    void AdvanceObj(bool draggedRight)
     {
-        if (posicion)
+        if (draggedRight)
         {
             var rectToMove = rects[rects.Count-1];
             var nextPos = rectToMove.anchoredPosition;

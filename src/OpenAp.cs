@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class OpenAp : MonoBehaviour
 {
-    public static bool cameraDonDestroy;
+    public static bool cameraDontDestroy;
 
     Text txt;
     Animator controlAnimator;
@@ -50,11 +50,11 @@ public class OpenAp : MonoBehaviour
             camera.name = "MainMenu Camera";
             DontDestroyOnLoad(camera);
 
-            cameraDonDestroy = true;
+            cameraDontDestroy = true;
         }
         else
         {
-            cameraDonDestroy = false;
+            cameraDontDestroy = false;
         }
 
         StartCoroutine(AdjustMenu());
@@ -214,8 +214,8 @@ public class OpenAp : MonoBehaviour
         ChangePositionNNameObj("Button OpenApp", "EnterCv", new Vector2(165, 0));
         ChangePositionNNameObj("Status", "settingsText", new Vector2(-165, -135));
 
-        var resu = GameObject.Find("settingsText");
-        var newText = Instantiate(resu, resu.transform.parent);
+        var settingsText = GameObject.Find("settingsText");
+        var newText = Instantiate(settingsText, settingsText.transform.parent);
 
         ChangePositionNNameObj(newText.name, "cvText", new Vector2(165, -135));
         newText.GetComponent<Text>().text = "Conversation";
@@ -223,11 +223,11 @@ public class OpenAp : MonoBehaviour
 
     void ChangePositionNNameObj(string objName, string newname, Vector2 pos)
     {
-        var resul = GameObject.Find(objName);
-        resul.name = newname;
+        var target = GameObject.Find(objName);
+        target.name = newname;
         controlAnimator.Rebind();
-        resul.transform.localPosition = pos;
-        resul.transform.localScale = new Vector2(1, 1);
+        target.transform.localPosition = pos;
+        target.transform.localScale = new Vector2(1, 1);
     }
 
     public void ShowUpdateScreen()
@@ -275,23 +275,23 @@ public class OpenAp : MonoBehaviour
 
     IEnumerator checkCharging()
     {
-        bool isLoad = true;
+        bool showsCharging = true;
         while (true)
         {
             if (SystemInfo.batteryStatus == BatteryStatus.Charging)
             {
-                if (!isLoad)
+                if (!showsCharging)
                 {
                     imgFullBattery.sprite = batFullCharg;
                     imgLowBattery.sprite = batEmptycharg;
-                    isLoad = true;
+                    showsCharging = true;
                 }
             }
-            else if (isLoad)
+            else if (showsCharging)
             {
                 imgFullBattery.sprite = batFullNot;
                 imgLowBattery.sprite = batEmptyNot;
-                isLoad = false;
+                showsCharging = false;
             }
             yield return new WaitForSecondsRealtime(1f);
         }
@@ -567,7 +567,7 @@ public class OpenAp : MonoBehaviour
         loadScene.completed += (asyncOperation) =>
         {
             Destroy(thisCamera);
-            cameraDonDestroy = false;
+            cameraDontDestroy = false;
         };
     }
     void OnApplicationPause(bool pauseStatus)

@@ -24,7 +24,7 @@ public class WhackManager : MonoBehaviour
     public Text pointsTxt;
     public Text finalPTxt;
     public Slider healthSld;
-    Coroutine currentRuning=null;
+    Coroutine currentRunning=null;
     /// <summary>
     /// Slider targets indexed by the number of lives: 0 lives gives 0 and 3 lives gives a full bar.
     /// </summary>
@@ -63,17 +63,17 @@ public class WhackManager : MonoBehaviour
         {
             ptsToAdd*=WhackSpawnManager.instance.waveCount;
         }
-        if(currentRuning == null)
+        if(currentRunning == null)
         {
-            currentRuning=StartCoroutine(slowAddPts(ptsToAdd));
+            currentRunning=StartCoroutine(slowAddPts(ptsToAdd));
         }
         else{
             // A running score animation is cut short and points jumps to its target before the
             // next one starts, so no added points are lost.
-            StopCoroutine(currentRuning);
+            StopCoroutine(currentRunning);
             canvasAnim.SetBool("AddPts",false);
             points=storedPoints;
-            currentRuning=StartCoroutine(slowAddPts(ptsToAdd));
+            currentRunning=StartCoroutine(slowAddPts(ptsToAdd));
         }
         AdvanceWave();
     }
@@ -123,23 +123,23 @@ public class WhackManager : MonoBehaviour
         StartCoroutine(APICustomize.instance.GiveCoins(coins));
     }
 
-    IEnumerator slowAddPts(int tAdd)
+    IEnumerator slowAddPts(int pointsToAdd)
     {
-        int nPt = points;
-        int fPt = points+tAdd;
-        storedPoints=fPt;
+        int startPoints = points;
+        int endPoints = points+pointsToAdd;
+        storedPoints=endPoints;
         canvasAnim.SetBool("AddPts",true);
         // Ten steps of 0.01 seconds lerp the shown score from its old value toward the new one,
         // then it snaps to the exact target.
         for(float i=0;i<1;i+=0.1f)
         {
             yield return new WaitForSeconds(0.01f);
-            pointsTxt.text=Mathf.RoundToInt(Mathf.Lerp(nPt,fPt,i)).ToString("00000");
+            pointsTxt.text=Mathf.RoundToInt(Mathf.Lerp(startPoints,endPoints,i)).ToString("00000");
         }
         pointsTxt.text=storedPoints.ToString("00000");
         points=storedPoints;
         canvasAnim.SetBool("AddPts",false);
-        currentRuning=null;
+        currentRunning=null;
     }
 
     IEnumerator AnimateHealthDown()

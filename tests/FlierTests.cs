@@ -14,7 +14,7 @@ public class FlierTests : HostTest
         PlayerPrefs.SetString("token", token);
         WriteLoginFile("2001", "norte789");
         Flappy_Control.ended = true;
-        Flappy_Spawner.speeed = 1;
+        Flappy_Spawner.speed = 1;
     }
 
     /// <summary>The flier scene: spawner, pools, quiz, pause panel, end screen and canvases.</summary>

@@ -38,11 +38,11 @@ public class MainMenuTests : HostTest
         Host.Seconds(5);
         Assert.False(Find<Animator>("Canvas").GetBool("NoWifi"));
 
-        Assert.True(OpenAp.cameraDonDestroy);
+        Assert.True(OpenAp.cameraDontDestroy);
         var camera = GameObject.Find("MainMenu Camera");
         UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
         Host.Frames(2);
-        Assert.False(OpenAp.cameraDonDestroy);
+        Assert.False(OpenAp.cameraDontDestroy);
         Assert.Same(camera, GameObject.Find("MainMenu Camera"));
     }
 
