@@ -374,7 +374,7 @@ public class APICustomize : MonoBehaviour
 
 
 
-    public class BypassCertificate : UnityEngine.Networking.CertificateHandler
+    public class BypassCertificate : CertificateHandler
     {
         protected override bool ValidateCertificate(byte[] certificateData)
         {

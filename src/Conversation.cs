@@ -569,7 +569,7 @@ public class Conversation : MonoBehaviour
         int samplerate = 24000;
 
         // Samples taken by the last clip; 3.5 s into it gives 84000.
-        float startIndex = timeRecording * 24000;
+        float startIndex = timeRecording * samplerate;
 
         AudioClip clipMicro;
 
@@ -611,7 +611,7 @@ public class Conversation : MonoBehaviour
 
                     // 240000 is one 10 s clip at 24000 Hz; removing everything after startIndex
                     // keeps only what was recorded, e.g. 84000 kept and 156000 dropped.
-                    int countIndex = 240000 - (int)startIndex;
+                    int countIndex = samplerate * 10 - (int)startIndex;
 
 
                     sampList.RemoveRange((int)startIndex, countIndex);

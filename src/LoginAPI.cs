@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using System.Security.Cryptography.X509Certificates;
-using static UnityEngine.Networking.CertificateHandler;
 
 
 public class LoginAPI : MonoBehaviour

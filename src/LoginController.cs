@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Networking;
-using static UnityEngine.Networking.CertificateHandler;
 
 public class LoginController : MonoBehaviour
 {

@@ -93,7 +93,7 @@ public class OpenAp : MonoBehaviour
 
     void Start()
     {
-        Screen.sleepTimeout = -2;
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
         controlAnimator = GameObject.Find("Canvas").GetComponent<Animator>();
         txt = GameObject.Find("Status").GetComponent<Text>();
 

@@ -56,6 +56,7 @@ namespace UnityEngine
         public static int sleepTimeout;
         public static int width = 1280, height = 800;
     }
+    public static class SleepTimeout { public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
