@@ -53,8 +53,8 @@ public class ConfigController : MonoBehaviour
             if (running == null && !loadingTransition)
             {
                 loadingTransition = true;
-                var a = SceneManager.LoadSceneAsync("Transition", LoadSceneMode.Additive);
-                a.completed += delegate (AsyncOperation asyncOperation)
+                var loading = SceneManager.LoadSceneAsync("Transition", LoadSceneMode.Additive);
+                loading.completed += delegate (AsyncOperation asyncOperation)
                 {
                     // Runs only after the transition scene has loaded, so its canvas can be found
                     // by name.

@@ -248,8 +248,8 @@ public class Conversation : MonoBehaviour
     {
         if (i == 1)
         {
-            var scene = SceneManager.LoadSceneAsync("Transition", LoadSceneMode.Additive);
-            scene.completed +=
+            var loading = SceneManager.LoadSceneAsync("Transition", LoadSceneMode.Additive);
+            loading.completed +=
                 (asyncOperation) =>
                 {
                     GameObject.Find("Canvas - Transition").GetComponent<Transition_Controller>().StartLoadingScene("SampleScene");

@@ -161,7 +161,7 @@ public class CustomizeIxneno_Screen : MonoBehaviour
 
             for (int j = 0; j < resources[i].resources.Count; j++)
             {
-                Debug.Log((resources[i].resources[j].resource + ", " + resources[i].chosen));
+                Debug.Log(resources[i].resources[j].resource + ", " + resources[i].chosen);
                 if (resources[i].resources[j].resource == resources[i].chosen)
                 {
 

@@ -37,7 +37,7 @@ public class Flappy_Questions : MonoBehaviour
     {
         questionsLeft.Clear();
         // Draws come from this copy, so removing drawn questions never changes the inspector list.
-        questionsLeft.AddRange(questions.ToArray());
+        questionsLeft.AddRange(questions);
     }
     public void ShowQuestion()
     {
@@ -63,7 +63,7 @@ public class Flappy_Questions : MonoBehaviour
         // third draw one is left, all 4 are added back, and that last question can then come up
         // twice.
         if(questionsLeft.Count <= 1){
-            questionsLeft.AddRange(questions.ToArray());
+            questionsLeft.AddRange(questions);
         }
     }
     public void AnswerThis(Text txt)
