@@ -87,7 +87,7 @@ public class CheckVolumeChanges : MonoBehaviour
         StopMicrophone();
     }
 
-    void OnDestroy()
+    void OnDestory()
     {
         StopMicrophone();
     }
